@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections;
+using CMF;
 
 namespace Zensator.DinoFireFighter
 {
@@ -8,6 +9,7 @@ namespace Zensator.DinoFireFighter
     {
         public virtual DfAvatar Avatar { get; set; }
         protected CMF.Mover mover;
+        protected CMF.Mover lu => mover;
         protected CeilingDetector _ceilingDetector;
 
         protected Animator _animator;

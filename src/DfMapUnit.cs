@@ -298,7 +298,7 @@ namespace Zensator.DinoFireFighter
 
 		public virtual float DistanceXZ(DfMapUnit target)
 		{
-			return JUtil.Distance2d(target.Position, Position);
+			return JUtil.DistanceXZ(target.Position, Position);
 		}
 
 		public float GetAngle(DfMapUnit target)

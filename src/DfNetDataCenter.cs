@@ -54,6 +54,21 @@ namespace Zensator.DinoFireFighter
         }
     }
 
+    [Serializable]
+    public class DfNetData_Item : DfNetData
+    {
+        public eItemType ItemType;
+        public float   Count;
+        public bool    Using;
+        public int     Key;
+
+        public DfDataInfo_Item DataInfo => DfRoot.Instance.GetItemInfo(ItemType);
+
+        public DfNetData_Item()
+        {
+        }
+    }
+
     [System.Serializable]
     public class DfDataInfo_Item
     {
