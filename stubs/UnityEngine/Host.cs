@@ -395,7 +395,7 @@ namespace UnityEngine
                 bool stub = type.Assembly == StubsAssembly;
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || (type == typeof(MonoBehaviour)))
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || (type == typeof(MonoBehaviour)))
                         continue;
                     if (!stub && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
                         continue;
@@ -438,7 +438,7 @@ namespace UnityEngine
                     copy[e.Key] = Unskip(CopyValue(e.Value, map, stub, depth + 1));
                 return copy;
             }
-            if (type.IsSerializable || type.Assembly == StubsAssembly)
+            if (type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly == StubsAssembly)
             {
                 var copy = Activator.CreateInstance(type, true);
                 CopyFields(v, copy, map, depth + 1);
