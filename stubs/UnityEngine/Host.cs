@@ -18,6 +18,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // The old scene unloads as Unity unloads one: OnDisable, then gone.
+            foreach (var go in Engine.Objects.Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
+                Engine.Deactivate(go);
             foreach (var go in Engine.Objects.ToList())
                 Engine.MarkDestroyed(go);
             Engine.Objects.Clear();
