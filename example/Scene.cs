@@ -68,12 +68,7 @@ namespace Example
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             foreach (var type in components)
-            {
-                if (type == typeof(RectTransform))
-                    go.AddComponent<RectTransform>();
-                else
-                    go.AddComponent(type);
-            }
+                go.AddComponent(type);
             return go;
         }
 
@@ -122,12 +117,7 @@ namespace Example
             var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
             Resources.Register(path, go);
             foreach (var type in components)
-            {
-                if (type == typeof(RectTransform))
-                    go.AddComponent<RectTransform>();
-                else
-                    go.AddComponent(type);
-            }
+                go.AddComponent(type);
             return go;
         }
 
