@@ -12,8 +12,7 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad,
-        InCubic, OutCubic, InOutCubic, InCirc, OutCirc, InOutCirc
+        OutQuad, InCirc
     }
 
     public abstract class Tween
@@ -28,22 +27,10 @@ namespace DG.Tweening
 
         internal static float Evaluate(Ease ease, float t)
         {
-            const float halfPi = Mathf.PI * 0.5f;
             switch (ease)
             {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * halfPi);
-                case Ease.OutSine: return Mathf.Sin(t * halfPi);
-                case Ease.InOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f + (t - 1f) * (t - 1f) * (t - 1f);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
                 case Ease.InCirc: return 1f - Mathf.Sqrt(1f - t * t);
-                case Ease.OutCirc: return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
-                case Ease.InOutCirc: return t < 0.5f ? 0.5f * (1f - Mathf.Sqrt(1f - 4f * t * t)) : 0.5f * (Mathf.Sqrt(1f - (2f * t - 2f) * (2f * t - 2f)) + 1f);
-                default: return t * (2f - t); // OutQuad, DOTween's default (also for Unset)
+                default: return t * (2f - t); // OutQuad, DOTween's default
             }
         }
     }

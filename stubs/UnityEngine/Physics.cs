@@ -39,15 +39,15 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
 
         internal override Vector3 LocalCenter => center;
+        // Along the Y axis (Unity's default direction).
         internal override Vector3 LocalSize
         {
             get
             {
                 float d = radius * 2f, h = Mathf.Max(height, d);
-                return direction == 0 ? new Vector3(h, d, d) : direction == 2 ? new Vector3(d, d, h) : new Vector3(d, h, d);
+                return new Vector3(d, h, d);
             }
         }
     }
@@ -128,7 +128,7 @@ namespace UnityEngine
     {
         public const int AllLayers = -1;
         public const int DefaultRaycastLayers = -5;
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static Vector3 gravity { get; } = new Vector3(0f, -9.81f, 0f);
 
         // The enabled colliders of active objects that pass the layer mask and trigger rule.
         private static List<Collider> Candidates(int layerMask, QueryTriggerInteraction q)
@@ -207,11 +207,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         private static readonly Dictionary<string, int> s_layers = new Dictionary<string, int>();
-
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 
         // Built-in names have Unity's numbers; each new name gets the next free one from 8 up.
         public static int NameToLayer(string layerName)

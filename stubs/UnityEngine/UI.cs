@@ -6,7 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     // Listeners added at run time are not copied with the object, as in Unity.
     [Serializable]
@@ -18,7 +17,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => Listeners.Add(call);
         public void RemoveListener(UnityAction call) => Listeners.Remove(call);
-        public void RemoveAllListeners() => Listeners.Clear();
 
         public void Invoke()
         {
@@ -26,82 +24,26 @@ namespace UnityEngine.Events
                 call();
         }
     }
-
-    [Serializable]
-    public class UnityEvent<T0>
-    {
-        [NonSerialized] private List<UnityAction<T0>> _listeners;
-
-        private List<UnityAction<T0>> Listeners => _listeners ??= new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) => Listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Listeners.Remove(call);
-        public void RemoveAllListeners() => Listeners.Clear();
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in Listeners.ToArray())
-                call(arg0);
-        }
-    }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
+    public class PointerEventData
     {
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
-        public Vector2 position { get; set; }
-        public InputButton button { get; set; }
-    }
-
-    public class UIBehaviour : MonoBehaviour
-    {
-    }
-
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IDragHandler : IEventSystemHandler
-    {
-        void OnDrag(PointerEventData eventData);
     }
 }
 
 namespace UnityEngine.UI
 {
-    using UnityEngine.EventSystems;
     using UnityEngine.Events;
 
     // Fields are [SerializeField] so that copies of game subclasses keep them, as in Unity.
-    public class Graphic : UIBehaviour
+    public class Graphic : MonoBehaviour
     {
         private static Material s_defaultMaterial;
 
         [SerializeField] protected Color m_Color = Color.white;
         [SerializeField] protected Material m_Material;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public static Material defaultGraphicMaterial
         {
@@ -126,19 +68,9 @@ namespace UnityEngine.UI
         }
 
         public virtual Material materialForRendering => material;
-
-        public virtual bool raycastTarget
-        {
-            get => m_RaycastTarget;
-            set => m_RaycastTarget = value;
-        }
     }
 
-    public class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
@@ -156,36 +88,18 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] protected string m_Text = "";
-        [SerializeField] private int m_FontSize = 14;
 
         public virtual string text
         {
             get => m_Text;
             set => m_Text = value ?? "";
         }
-
-        public int fontSize
-        {
-            get => m_FontSize;
-            set => m_FontSize = value;
-        }
     }
 
-    public class Selectable : UIBehaviour
-    {
-        [SerializeField] private bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get => m_Interactable;
-            set => m_Interactable = value;
-        }
-    }
-
-    public class Button : Selectable
+    public class Button : MonoBehaviour
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -194,21 +108,10 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
+        public ButtonClickedEvent onClick => m_OnClick;
     }
 
-    public class InputField : Selectable
+    public class InputField : MonoBehaviour
     {
-        [SerializeField] protected string m_Text = "";
-
-        public string text
-        {
-            get => m_Text;
-            set => m_Text = value ?? "";
-        }
     }
 }
