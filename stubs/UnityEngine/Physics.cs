@@ -75,12 +75,17 @@ namespace UnityEngine
         internal static Bounds Of(Transform t, Vector3 center, Vector3 size)
         {
             Matrix4x4 m = t.localToWorldMatrix;
-            Vector3 e = size * 0.5f;
+            return Of(center, size * 0.5f, m.MultiplyPoint3x4);
+        }
+
+        // Axis-aligned bounds of the corners of a box (centre, half extents) mapped by toWorld.
+        internal static Bounds Of(Vector3 center, Vector3 e, System.Func<Vector3, Vector3> toWorld)
+        {
             Vector3 min = Vector3.zero, max = Vector3.zero;
             for (int i = 0; i < 8; i++)
             {
                 Vector3 corner = center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z);
-                Vector3 p = m.MultiplyPoint3x4(corner);
+                Vector3 p = toWorld(corner);
                 min = i == 0 ? p : Vector3.Min(min, p);
                 max = i == 0 ? p : Vector3.Max(max, p);
             }
@@ -163,16 +168,7 @@ namespace UnityEngine
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             // Axis-aligned bounds of the oriented box.
-            Vector3 min = Vector3.zero, max = Vector3.zero;
-            for (int i = 0; i < 8; i++)
-            {
-                Vector3 corner = new Vector3((i & 1) == 0 ? -halfExtents.x : halfExtents.x, (i & 2) == 0 ? -halfExtents.y : halfExtents.y, (i & 4) == 0 ? -halfExtents.z : halfExtents.z);
-                Vector3 p = center + orientation * corner;
-                min = i == 0 ? p : Vector3.Min(min, p);
-                max = i == 0 ? p : Vector3.Max(max, p);
-            }
-            Bounds box = new Bounds();
-            box.SetMinMax(min, max);
+            Bounds box = WorldBox.Of(Vector3.zero, halfExtents, corner => center + orientation * corner);
 
             var result = new List<Collider>();
             foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
