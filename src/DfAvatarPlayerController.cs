@@ -441,6 +441,7 @@ namespace Zensator.DinoFireFighter
             DfStageGameMap.Instance.GameLevelClearCondition.SaveDinosCount++;
             aiAvatar.Avatar.SetActiveHud(false);
             aiAvatar.EscapeAvatar();
+            aiAvatar.FollowAvatar(Avatar);
         }
 
         public void OnCollisionMonster(DfAvatarMonsterController aiAvatar)

@@ -322,7 +322,9 @@ namespace Zensator.DinoFireFighter
 
 		public virtual async void SetActiveHud(bool active)
 		{
-			if (active && !_isActivedHud)
+			// A HUD that destroyed itself (Unity's == null on a reference that is not null) no
+			// longer counts as active, so a new one is built.
+			if (active && (!_isActivedHud || (!ReferenceEquals(_hud, null) && _hud == null)))
 			{
 				if (_hud == null)
 				{

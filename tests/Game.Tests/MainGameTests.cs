@@ -158,6 +158,9 @@ namespace Game.Tests
             Assert.Equal(new Vector3(2f, 0f, 52f), hud.transform.position);
             Run("wait 150");
             Assert.Null(One<DfHeadUpDisplay_Dinosaur>());
+            Put(-2f, 14f);
+            Run("click DfWindow_MainGame.OnClick_UseItem 3", "wait 35");
+            Assert.NotNull(One<DfHeadUpDisplay_Dinosaur>());
         }
 
         [Fact]
@@ -219,7 +222,8 @@ namespace Game.Tests
             Assert.False(dino.AISetting.Bodies[0].activeSelf);
             Assert.False(dino.GetComponent<CapsuleCollider>().enabled);
             Assert.Null(W.MiniMap_Avatars[0]);
-            dino.FollowAvatar(P.Avatar);
+            Run("click DfWindow_MainGame.OnClick_UseItem 3", "wait 35");
+            Assert.Null(One<DfHeadUpDisplay_Dinosaur>());
             Run("axis Horizontal 1", "wait 30", "axis Horizontal 0");
             Assert.True(dino.Animator.GetBool("Moving"));
             Run("wait 100");
