@@ -127,10 +127,9 @@ namespace Zensator.DinoFireFighter {
                 float distance = JUtil.DistanceXZ(Avatar.Position, _moveTarget);
 
                 bool outsideOfMonsterEyesight = distance > Setting.Eyesight;
-                bool hasHitWall = Physics.Raycast(new Ray(Avatar.Position + rayStartOffset, Avatar.ForwardDirection), out RaycastHit rayHit, Setting.Eyesight, LayerMask.GetMask("Wall"));
-                // Stop chasing when the target leaves eyesight, or when a wall is hit ahead that
-                // is nearer than the target. The ray follows the facing direction, which may lag
-                // behind the direction to the target while turning.
+                bool hasHitWall = Physics.Raycast(new Ray(Avatar.Position + rayStartOffset, Vector3.ProjectOnPlane(_moveTarget - Avatar.Position, Vector3.up).normalized), out RaycastHit rayHit, Setting.Eyesight, LayerMask.GetMask("Wall"));
+                // Stop chasing when the target leaves eyesight, or when a wall is hit nearer than
+                // the target. The ray goes toward the target on XZ, whatever the monster faces.
                 if (outsideOfMonsterEyesight || (hasHitWall && rayHit.distance < distance))
                     ChangeCommand(eAICommand.Patrol);
                 else

@@ -250,6 +250,8 @@ namespace Game.Tests
             Put(9f, 30f, 100);
             Assert.True(monster.Avatar.Position.x > 10.5f);
             Assert.Equal(100f, P.CurrentHP);
+            Put(14f, 35f, 50);
+            Assert.True(P.CurrentHP < 90f);
         }
 
         [Fact]
