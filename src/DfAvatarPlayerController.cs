@@ -776,8 +776,8 @@ namespace Zensator.DinoFireFighter
 
         public void DestroyAllHUD()
         {
-            _touchDoor?.DestroyHud();
-            _touchSpark?.DestroyHud();
+            _touchDoor?.DestroyOnlyHud();
+            _touchSpark?.DestroyOnlyHud();
         }
 
         #region Movement

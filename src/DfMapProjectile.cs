@@ -29,7 +29,7 @@ namespace Zensator.DinoFireFighter
 			float num = 10f;
 			// The flight takes 10 / MoveSpeed seconds: 1 s at the default of 10, 2 s at 5. The
 			// path is a straight line.
-			_timer += Time.deltaTime * MoveSpeed / num;
+			_timer += DfScene_MainGame.DeltaTime * MoveSpeed / num;
 			Position = Vector3.Lerp(_initPosition, _targetPosition, _timer);
 			// Lerp clamps t at 1, so the projectile lands exactly on the target before the blast.
 			if (_timer >= 1f)

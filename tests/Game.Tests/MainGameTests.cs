@@ -381,6 +381,7 @@ namespace Game.Tests
         public void Job23_Pause()
         {
             Play.EnterLevel(1, 2);
+            Put(0f, 56f);
             Run("click DfWindow_MainGame.OnClick_Pause");
             float t = DfNetDataCenter.GameTimer;
             Run("wait 20");
@@ -390,6 +391,9 @@ namespace Game.Tests
             Run("click DfWindow_MainGame.OnClickPause_Continue", "wait 20");
             Assert.False(W.Popup_Pause.Root.activeSelf);
             Assert.True(DfNetDataCenter.GameTimer < t);
+            Assert.NotNull(One<DfHeadUpDisplay_Door>());
+            Run("click DfWindow_MainGame.OnClick_UseItem 5", "wait 45");
+            Assert.Equal(3000, DfNetDataCenter.Score);
             Run("click DfWindow_MainGame.OnClick_Pause", "click DfWindow_MainGame.OnClickPause_Exit", "wait 2");
             Assert.True(Lobby.StagePopup.Root.activeSelf);
             Assert.False(DfRoot.Instance.Scene_MainGame.gameObject.activeSelf);
