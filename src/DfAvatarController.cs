@@ -40,7 +40,7 @@ namespace Zensator.DinoFireFighter
 
         public virtual void OnDisable()
         {
-            JEventHandler.UnregisterEvent("OnChangeTimeScale");
+            JEventHandler.UnregisterEvent<float>("OnChangeTimeScale", OnChangeTimeScale);
         }
 
         public override Vector3 GetVelocity()

@@ -45,9 +45,9 @@ namespace Zensator
         }
 
         /// <summary>
-        /// Removes one global listener (JWindow_base's automatic removal).
+        /// Removes one global listener (JWindow_base's automatic removal, an avatar going away).
         /// </summary>
-        internal static void UnregisterEvent<T>(string name, Action<T> handler)
+        public static void UnregisterEvent<T>(string name, Action<T> handler)
         {
             List<Delegate> listeners;
             if (_globalListeners.TryGetValue(name, out listeners))

@@ -516,13 +516,20 @@ namespace Game.Tests
         public void Job28_TimeScale()
         {
             Play.EnterLevel(1, 2);
-            var animators = new[] { P.Animator, One<DfAvatarAIController>().Animator, One<DfAvatarMonsterController>().Animator };
-            DfNetDataCenter.GameTimer = 0.05f;
-            Run("wait 5");
-            Assert.All(animators, a => Assert.Equal(0f, a.speed));
+            Animator[] animators = null;
+            void TimeOut()
+            {
+                animators = new[] { P.Animator, One<DfAvatarAIController>().Animator, One<DfAvatarMonsterController>().Animator };
+                DfNetDataCenter.GameTimer = 0.05f;
+                Run("wait 5");
+                Assert.All(animators, a => Assert.Equal(0f, a.speed));
+            }
+            TimeOut();
             DfScene_MainGame.TimeScale = 0.5f;
             JEventHandler.ExecuteEvent("OnChangeTimeScale", 2f);
             Assert.All(animators, a => Assert.Equal(1f, a.speed));
+            Run("click DfWindow_MainGame.OnClickRetry_Retry", "wait 5");
+            TimeOut();
         }
     }
 }
