@@ -147,7 +147,7 @@ namespace Zensator.DinoFireFighter
 		{
 			get
 			{
-				return base.transform.worldToLocalMatrix.MultiplyVector(base.transform.forward);
+				return base.transform.localRotation * Vector3.forward;
 			}
 			set
 			{

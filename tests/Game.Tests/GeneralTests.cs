@@ -87,6 +87,9 @@ namespace Game.Tests
             Assert.Equal(8f, a.DistanceXZ(b), 4);
             Assert.Equal(Mathf.Atan2(6f, 8f) * Mathf.Rad2Deg, a.GetAngle(b), 2);
             Assert.Equal(90f, a.GetAngle(new Vector3(20f, 0f, 0f)), 2);
+            var turned = Unit(0f, 0f, 0f, (go, u) => go.transform.rotation = Quaternion.Euler(0f, 90f, 0f));
+            Assert.Equal(0f, turned.GetAngle(new Vector3(10f, 0f, 0f)), 2);
+            Assert.Equal(90f, turned.GetAngle(new Vector3(0f, 0f, 10f)), 2);
         }
 
         [Fact]
