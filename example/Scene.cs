@@ -321,10 +321,10 @@ namespace Example
             var ex = controller.ExtinguisherSetting;
             ex.FireRangeEffectRoot = Hide(Make("FireRangeEffect", t, typeof(ParticleSystem)));
             ex.FireCollider = Make("FireCollider", t);
-            // The spray reaches ahead of the player: the code's OverlapBox takes size as half
-            // extents, so it covers x -2..2, z -1..7 around the player.
+            // The spray reaches ahead of the player: its box covers x -2..2, y 0..2, z -1..7
+            // around the player.
             ex.ExtinguisherEffectRoot = Make("ExtinguisherEffect", t);
-            Box(ex.ExtinguisherEffectRoot, new Vector3(0f, 1f, 3f), new Vector3(2f, 2f, 4f), true);
+            Box(ex.ExtinguisherEffectRoot, new Vector3(0f, 1f, 3f), new Vector3(4f, 2f, 8f), true);
             Particles(ex.ExtinguisherEffectRoot.transform, "Spray", "Mist");
             ex.LiquidExtinguisherEffectRoot = Make("LiquidExtinguisherEffect", t);
             Particles(ex.LiquidExtinguisherEffectRoot.transform, "Liquid", "Foam");

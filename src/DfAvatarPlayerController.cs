@@ -348,13 +348,12 @@ namespace Zensator.DinoFireFighter
             if(_extinguisherFired)
             {
                 var collider = ExtinguisherSetting.ExtinguisherEffectRoot.GetComponent<BoxCollider>();
-                // Physics.OverlapBox takes half extents, so passing collider.size makes this box
-                // twice the collider's size on each axis. The collider's scale is not applied.
-                // This runs every Update while spraying, so PutOutFire is called once per frame
-                // for each fire in the box.
+                // Physics.OverlapBox takes half extents: half the collider's size, scaled by its
+                // transform, so the box is the collider's own. This runs every Update while
+                // spraying, so PutOutFire is called once per frame for each fire in the box.
                 var firesInRoot = Physics.OverlapBox(
                     collider.transform.TransformPoint(collider.center),
-                    collider.size,
+                    Vector3.Scale(collider.size, collider.transform.lossyScale) * 0.5f,
                     collider.transform.rotation,
                     Physics.AllLayers,
                     QueryTriggerInteraction.Collide
