@@ -54,6 +54,8 @@ namespace Example
             dfRoot.Manager.SoundManager = rootObject.GetComponent<JSoundManager>();
             dfRoot.Manager.Scene_Lobby = lobby;
             dfRoot.Manager.Scene_MainGame = mainGame;
+            // The HUD manager sits in the main game scene, so its canvas and HUDs go with it.
+            Make("JHeadUpDisplayManager", mainGame.transform, typeof(JHeadUpDisplayManager));
             dfRoot.Manager.MainAvatar = Player(mainGame.transform);
 
             root.SetActive(true);
@@ -375,6 +377,7 @@ namespace Example
         // touches what lies within 2.5 of its feet):
         //   ground     x -30..30, z -10..80, top at y 0 (layer "BG Ground"); SizeX 60, SizeZ 90
         //   trigger    (0, 4)   tutorial popup "Popup_S-L" (touched from z 1)
+        //   trigger    (-6, 4)  level 1 only: tutorial popup "Popup_S_Cause_of_the_fire", off the line
         //   items      (2, 8) Extinguisher "Item_FireExtinguisher_ForInitTutorial", (-2, 10) LiquidExtinguisher,
         //              (2, 12) ThrowExtinguisher, (-2, 14) LoudSpeaker, (2, 16) GasMask, (-2, 18) FireAx;
         //              keys 0..5, each picked up in passing (from its z - 2.5)
@@ -407,6 +410,13 @@ namespace Example
             trigger.GetComponent<DfMapTrigger>().MapTriggerType = eMapTriggerType.Tutorial;
             trigger.GetComponent<DfMapTrigger>().MapTriggerName = string.Format("Popup_{0}-{1}", stage, level);
             Box(trigger, new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 1f));
+            if (level == 1)
+            {
+                var cause = At(Make("CauseTutorialTrigger", t, typeof(DfMapTrigger)), -6f, 0f, 4f);
+                cause.GetComponent<DfMapTrigger>().MapTriggerType = eMapTriggerType.Tutorial;
+                cause.GetComponent<DfMapTrigger>().MapTriggerName = string.Format("Popup_{0}_Cause_of_the_fire", stage);
+                Box(cause, new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 1f));
+            }
 
             var items = Make("Items", t);
             map.MapInfos.Items = items;

@@ -451,6 +451,15 @@ namespace Game.Tests
             Assert.Null(Find("Popup_1-2"));
             Assert.Equal(1f, DfScene_MainGame.TimeScale);
             Assert.True(P.Avatar.Position.z > 4.5f);
+            Play.EnterLevel(1, 1);
+            Put(-6f, 2f);
+            popup = Find("Popup_1_Cause_of_the_fire").transform;
+            Assert.Equal(0f, DfScene_MainGame.TimeScale);
+            AssertPage(popup, 0, 3);
+            popup.Find("Header/ButtonClose").GetComponent<Button>().onClick.Invoke();
+            Run("wait 2");
+            Assert.Null(Find("Popup_1_Cause_of_the_fire"));
+            Assert.Equal(1f, DfScene_MainGame.TimeScale);
         }
 
         [Fact]
