@@ -372,6 +372,15 @@ namespace Example
                     Level(stage, level, doorEffect);
         }
 
+        /// <summary>A Tutorial trigger at (x, 0, 4) that opens the popup of that name.</summary>
+        static void TutorialTrigger(string name, Transform level, float x, string popup)
+        {
+            var trigger = At(Make(name, level, typeof(DfMapTrigger)), x, 0f, 4f);
+            trigger.GetComponent<DfMapTrigger>().MapTriggerType = eMapTriggerType.Tutorial;
+            trigger.GetComponent<DfMapTrigger>().MapTriggerName = popup;
+            Box(trigger, new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 1f));
+        }
+
         // Level layout, the same for all ten levels (x to the right, z ahead; the player starts at
         // (0, 0, 0) facing +z, walks the line x = 0 at 10 units/s with axis 1, i.e. 0.2 a frame, and
         // touches what lies within 2.5 of its feet):
@@ -406,17 +415,9 @@ namespace Example
             ground.layer = LayerMask.NameToLayer("BG Ground");
             Make("PlayerStartPosition", t);
 
-            var trigger = At(Make("TutorialTrigger", t, typeof(DfMapTrigger)), 0f, 0f, 4f);
-            trigger.GetComponent<DfMapTrigger>().MapTriggerType = eMapTriggerType.Tutorial;
-            trigger.GetComponent<DfMapTrigger>().MapTriggerName = string.Format("Popup_{0}-{1}", stage, level);
-            Box(trigger, new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 1f));
+            TutorialTrigger("TutorialTrigger", t, 0f, string.Format("Popup_{0}-{1}", stage, level));
             if (level == 1)
-            {
-                var cause = At(Make("CauseTutorialTrigger", t, typeof(DfMapTrigger)), -6f, 0f, 4f);
-                cause.GetComponent<DfMapTrigger>().MapTriggerType = eMapTriggerType.Tutorial;
-                cause.GetComponent<DfMapTrigger>().MapTriggerName = string.Format("Popup_{0}_Cause_of_the_fire", stage);
-                Box(cause, new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 1f));
-            }
+                TutorialTrigger("CauseTutorialTrigger", t, -6f, string.Format("Popup_{0}_Cause_of_the_fire", stage));
 
             var items = Make("Items", t);
             map.MapInfos.Items = items;
