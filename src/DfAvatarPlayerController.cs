@@ -377,7 +377,7 @@ namespace Zensator.DinoFireFighter
                 var collider = ExtinguisherSetting.ExtinguisherEffectRoot.GetComponent<BoxCollider>();
                 var collidersInRoot = Physics.OverlapBox(
                     collider.transform.TransformPoint(collider.center),
-                    collider.size,
+                    Vector3.Scale(collider.size, collider.transform.lossyScale) * 0.5f,
                     collider.transform.rotation,
                     Physics.AllLayers,
                     QueryTriggerInteraction.Collide

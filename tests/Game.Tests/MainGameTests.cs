@@ -103,6 +103,12 @@ namespace Game.Tests
         {
             Play.EnterLevel(1, 2);
             var monster = One<DfAvatarMonsterController>();
+            monster.transform.position = new Vector3(3.5f, 0f, 45f);
+            Put(0f, 40f);
+            Run("click DfWindow_MainGame.OnMouseDown_Item 0", "wait 20");
+            Assert.NotNull(One<DfAvatarMonsterController>());
+            Assert.Equal(0, DfNetDataCenter.Score);
+            Run("mouse down", "mouse up");
             monster.transform.position = new Vector3(1f, 0f, 43f);
             Put(0f, 40f);
             Run("click DfWindow_MainGame.OnMouseDown_Item 0", "wait 20");
@@ -118,7 +124,7 @@ namespace Game.Tests
             Assert.False(DfNetDataCenter.NetItems[0].Using);
             Assert.False(P.Animator.GetBool("UsingExtinguish"));
             Assert.False(P.ExtinguisherSetting.ExtinguisherEffectRoot.GetComponentInChildren<ParticleSystem>().isPlaying);
-            Assert.InRange(DfNetDataCenter.NetItems[0].Count, 0.88f, 0.9f);
+            Assert.InRange(DfNetDataCenter.NetItems[0].Count, 0.86f, 0.88f);
             Run("wait 100");
             Assert.Null(Find("Fire3"));
             Assert.Equal(6000, DfNetDataCenter.Score);
