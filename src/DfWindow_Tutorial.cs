@@ -125,7 +125,7 @@ namespace Zensator.DinoFireFighter
         {
             // The asset key is "07. Tutorials/" followed by the popup name.
             _currentPopup.Add(popupName, await JAssetManager.InstantiateAsync(string.Format("07. Tutorials/" + popupName), Vector3.zero, Quaternion.identity, transform, false));
-            if (null == _currentPopup) _currentPopup.Add(popupName, await JAssetManager.InstantiateAsync(string.Format("07. Tutorials/Popup_1-1"), Vector3.zero, Quaternion.identity, transform, false));
+            if (null == _currentPopup[popupName]) _currentPopup[popupName] = await JAssetManager.InstantiateAsync(string.Format("07. Tutorials/Popup_1-1"), Vector3.zero, Quaternion.identity, transform, false);
             // Placed at the parent's origin and kept hidden until Open.
             _currentPopup[popupName].transform.localPosition = Vector3.zero;
             _currentPopup[popupName].SetActive(false);
@@ -146,9 +146,15 @@ namespace Zensator.DinoFireFighter
         {
             if (null != popup) popup.SetActive(false);
             Destroy(popup.gameObject);
-            // The entry is removed by the object's name, so it is dropped only when that name
-            // equals the key given to CreateTutorial.
-            _currentPopup.Remove(popup.name);
+            // The entry holding this popup is removed, whatever the object's name.
+            foreach (var currentTutorial in _currentPopup)
+            {
+                if (currentTutorial.Value == popup)
+                {
+                    _currentPopup.Remove(currentTutorial.Key);
+                    break;
+                }
+            }
             DfScene_MainGame.TimeScale = 1f;
         }
 
