@@ -134,6 +134,8 @@ namespace Zensator
                 _gameLevelRoot.OnStartGameLevel();
                 //MiniMap
                 DfStageGameMap.MapInfo _mapInfo = _gameLevelRoot.GetComponent<DfStageGameMap>().MapInfos;
+                // The previous level's icons go first, however the level was left.
+                DfWindow_MainGame.Instance.DestroyMiniMapIcons();
                 // Both arrays are sized by child count. AI children without a controller leave
                 // null slots in MiniMap_Avatars.
                 DfWindow_MainGame.Instance.MiniMap_Items = new DfWindow_MainGame.NMiniMap_Icon[_mapInfo.Items.transform.childCount];
