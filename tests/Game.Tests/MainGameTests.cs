@@ -466,6 +466,14 @@ namespace Game.Tests
             Run("wait 2");
             Assert.Null(Find("Popup_1_Cause_of_the_fire"));
             Assert.Equal(1f, DfScene_MainGame.TimeScale);
+            // A missing popup is stood in for by a Popup_1-1; closing it keeps the level's own.
+            Play.Start();
+            Resources.Register("07. Tutorials/Popup_1_Cause_of_the_fire", null);
+            Run("click DfWindow_Lobby.OnClickStage_Select 1", "click DfWindow_Lobby.OnClickLevel_Select 1", "wait 60", "click DfWindow_InitTutorial.OnClick_NoButton");
+            Put(-6f, 2f);
+            Find("Popup_1-1").transform.Find("Header/ButtonClose").GetComponent<Button>().onClick.Invoke();
+            Put(0f, 2f);
+            Assert.NotNull(Find("Popup_1-1"));
         }
 
         [Fact]
@@ -525,6 +533,8 @@ namespace Game.Tests
             Put(10f, 20f);
             Assert.Equal(new Vector2(9f, 18f), ((RectTransform)W.MiniMap_Player.transform).anchoredPosition);
             Assert.Equal(new Vector2(0f, 63f), ((RectTransform)W.MiniMap_Exit.transform).anchoredPosition);
+            Run("click DfWindow_MainGame.OnClick_ToLobby", "click DfWindow_Lobby.OnClickStage_Select 1", "click DfWindow_Lobby.OnClickLevel_Select 2", "wait 60");
+            Assert.Equal(7, W.MiniMap_Icons.transform.childCount);
         }
 
         [Fact]
