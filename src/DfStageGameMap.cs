@@ -140,8 +140,8 @@ namespace Zensator.DinoFireFighter
 
       _shelterRoot = transform.Find("MapObject_Exit");
 
-      // Runs before the null check below, so a map without a "MapObject_Exit" child fails here.
-      _shelter = _shelterRoot.GetComponentInChildren<DfMapObject>();
+      // Null when the map has no "MapObject_Exit" child.
+      _shelter = null != _shelterRoot ? _shelterRoot.GetComponentInChildren<DfMapObject>() : null;
 
       if (_shelterRoot != null)
       {
@@ -253,8 +253,8 @@ namespace Zensator.DinoFireFighter
       }
 
       // isPlaying makes this reveal happen only once: effect, indicator 3 units above the exit,
-      // and minimap marker.
-      if (result && !_shelterEffect.isPlaying)
+      // and minimap marker. A map without an exit has nothing to reveal.
+      if (result && null != _shelterEffect && !_shelterEffect.isPlaying)
       {
         _shelterEffect.Play();
 
@@ -285,9 +285,10 @@ namespace Zensator.DinoFireFighter
     {
       if (null == _shelterCollider) yield break;
 
-      // OverlapBox takes half extents, so a collider of size (4, 2, 4) gives (2, 1, 2). All layers
-      // are tested and triggers are included, so a trigger exit volume still counts.
-      var collidedObjects = Physics.OverlapBox(_shelterCollider.transform.TransformPoint(_shelterCollider.center), _shelterCollider.size * 0.5f, _shelterCollider.transform.rotation, ~0, QueryTriggerInteraction.Collide);
+      // OverlapBox takes half extents, scaled by the collider's transform, so a collider of size
+      // (4, 2, 4) at unit scale gives (2, 1, 2). All layers are tested and triggers are included,
+      // so a trigger exit volume still counts.
+      var collidedObjects = Physics.OverlapBox(_shelterCollider.transform.TransformPoint(_shelterCollider.center), Vector3.Scale(_shelterCollider.size, _shelterCollider.transform.lossyScale) * 0.5f, _shelterCollider.transform.rotation, ~0, QueryTriggerInteraction.Collide);
       foreach (var o in collidedObjects)
       {
         var avatar = o.transform.GetComponent<DfAvatarController>();
