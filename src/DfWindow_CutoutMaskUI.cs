@@ -9,16 +9,24 @@ namespace Zensator.DinoFireFighter
 	/// </summary>
 	public class DfWindow_CutoutMaskUI : Image
   {
+		private Material _baseMaterial;
+		private Material _material;
+
 		public override Material materialForRendering
 		{
 			get 
 			{
-        // Makes a new material on every get so the base material stays unchanged.
-        Material material = new Material(base.materialForRendering);
+				// A copy, so the base material stays unchanged. It is kept and made anew (the old one
+				// destroyed) only when the base material changes, so reads do not pile up materials.
+				if (null == _material || _baseMaterial != base.materialForRendering)
+				{
+					if (null != _material) Destroy(_material);
+					_baseMaterial = base.materialForRendering;
+					_material = new Material(_baseMaterial);
+					_material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+				}
 
-				material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
-
-				return material;
+				return _material;
 			}
 		}
   }

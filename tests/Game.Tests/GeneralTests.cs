@@ -127,7 +127,7 @@ namespace Game.Tests
             mask.material = material;
             var drawn = mask.materialForRendering;
             Assert.NotSame(material, drawn);
-            Assert.NotSame(drawn, mask.materialForRendering);
+            Assert.Same(drawn, mask.materialForRendering);
             Assert.Same(material.shader, drawn.shader);
             Assert.Equal((int)CompareFunction.NotEqual, drawn.GetInt("_StencilComp"));
             Assert.Equal((int)CompareFunction.Always, material.GetInt("_StencilComp"));
