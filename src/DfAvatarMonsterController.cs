@@ -28,6 +28,7 @@ namespace Zensator.DinoFireFighter {
         public NSetting Setting = new NSetting();
 
         public float Energy = 3f;
+        private bool _isDead;
 
         protected eAICommand _command = eAICommand.None;
         protected eAvatarState _avatarState = eAvatarState.Idle;
@@ -252,9 +253,10 @@ namespace Zensator.DinoFireFighter {
             // A thrown extinguisher empties energy in one hit.
             if (liquidType == eItemType.ThrowExtinguisher)
                 Energy = 0;
-            if(Energy <= 0) {
-                // Particles are stopped before the object is destroyed; score rises by 5000 per
-                // monster.
+            if(Energy <= 0 && !_isDead) {
+                // _isDead makes the +5000 happen once, though Destroy waits for the end of the
+                // frame. Particles are stopped before the object is destroyed.
+                _isDead = true;
                 GetComponentsInChildren<ParticleSystem>().ForEach(p => p.Stop());
                 DfNetDataCenter.Score += 5000;
                 Destroy(gameObject);
