@@ -41,7 +41,7 @@ namespace Zensator.DinoFireFighter
 		{
 			base.LateUpdate();
 			// Duration is measured against this accumulated time, not wall-clock time.
-			ScaleAnimation._time += Time.deltaTime * Time.timeScale;
+			ScaleAnimation._time += Time.deltaTime;
 			// |sin| repeats every PI / Speed seconds, about 3.14 s at Speed 1.
 			float num = Mathf.Abs(Mathf.Sin(ScaleAnimation._time * ScaleAnimation.Speed)) * ScaleAnimation.TargetScale;
 			// Vector3.one is added, so the scale never drops below 1. With _originScale (1,1,1)
