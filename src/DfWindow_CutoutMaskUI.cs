@@ -18,10 +18,11 @@ namespace Zensator.DinoFireFighter
 			{
 				// A copy, so the base material stays unchanged. It is kept and made anew (the old one
 				// destroyed) only when the base material changes, so reads do not pile up materials.
-				if (null == _material || _baseMaterial != base.materialForRendering)
+				Material baseMaterial = base.materialForRendering;
+				if (null == _material || _baseMaterial != baseMaterial)
 				{
 					if (null != _material) Destroy(_material);
-					_baseMaterial = base.materialForRendering;
+					_baseMaterial = baseMaterial;
 					_material = new Material(_baseMaterial);
 					_material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
 				}
