@@ -9,7 +9,6 @@ namespace Zensator.DinoFireFighter
     {
         public virtual DfAvatar Avatar { get; set; }
         protected CMF.Mover mover;
-        protected CMF.Mover lu => mover;
         protected CeilingDetector _ceilingDetector;
 
         protected Animator _animator;

@@ -161,13 +161,13 @@ namespace Zensator.DinoFireFighter {
 
 
         private void controllerUpdate() {
-            lu.CheckForGround();
+            mover.CheckForGround();
 
             // Landing fires only on the step where grounding goes from false to true, and uses the
             // velocity of the previous step.
-            if (!_isGrounded && lu.IsGrounded())
+            if (!_isGrounded && mover.IsGrounded())
                 OnGroundContactRegained(_lastVelocity);
-            _isGrounded = lu.IsGrounded();
+            _isGrounded = mover.IsGrounded();
 
             //calculate desired velocity
             Vector3 resultantVelocity = Vector3.zero;
@@ -197,10 +197,10 @@ namespace Zensator.DinoFireFighter {
 
             _lastVelocity = resultantVelocity;
 
-            //tell the ledge unity to restrict control in the direction we are trying to travel if we are near an edge
-            lu.SetExtendSensorRange(_isGrounded);
-            //send the desired velocity to the ledge unity character controller
-            lu.SetVelocity(resultantVelocity);
+            //tell the mover to restrict control in the direction we are trying to travel if we are near an edge
+            mover.SetExtendSensorRange(_isGrounded);
+            //send the desired velocity to the mover
+            mover.SetVelocity(resultantVelocity);
         }
 
         // 현재 움직이는 방향

@@ -788,7 +788,7 @@ namespace Zensator.DinoFireFighter
         void ControllerUpdate()
         {
             //Check if mover is grounded
-            lu.CheckForGround();
+            mover.CheckForGround();
 
             //Determine controller state
             _currentControllerState = DetermineControllerState();
@@ -817,10 +817,10 @@ namespace Zensator.DinoFireFighter
             _velocity += worldMomentum;
 
             //If Mover is grounded, extend ground sensor range (to help avoid bumps in the ground)
-            lu.SetExtendSensorRange(IsGrounded());
+            mover.SetExtendSensorRange(IsGrounded());
 
             //Set mover velocity
-            lu.SetVelocity(_velocity);
+            mover.SetVelocity(_velocity);
 
             //Save controller movement velocity
             _savedVelocity = _velocity;
@@ -895,7 +895,7 @@ namespace Zensator.DinoFireFighter
 
             //Check if controller is sliding
 
-            bool isSliding = lu.IsGrounded() && IsGroundTooSteep();
+            bool isSliding = mover.IsGrounded() && IsGroundTooSteep();
 
             //Grounded
             if (_currentControllerState == ControllerState.Grounded)
@@ -907,7 +907,7 @@ namespace Zensator.DinoFireFighter
                     OnGroundContactLost();
                     return ControllerState.Rising;
                 }
-                else if (!lu.IsGrounded())
+                else if (!mover.IsGrounded())
                 {
                     OnGroundContactLost();
                     return ControllerState.Falling;
@@ -930,7 +930,7 @@ namespace Zensator.DinoFireFighter
                 {
                     return ControllerState.Rising;
                 }
-                else if (lu.IsGrounded() && !isSliding)
+                else if (mover.IsGrounded() && !isSliding)
                 {
                     OnGroundContactRegained();
                     return ControllerState.Grounded;
@@ -951,12 +951,12 @@ namespace Zensator.DinoFireFighter
                     OnGroundContactLost();
                     return ControllerState.Rising;
                 }
-                else if (!lu.IsGrounded())
+                else if (!mover.IsGrounded())
                 {
                     OnGroundContactLost();
                     return ControllerState.Falling;
                 }
-                else if (lu.IsGrounded() && !isSliding)
+                else if (mover.IsGrounded() && !isSliding)
                 {
                     OnGroundContactRegained();
                     return ControllerState.Grounded;
@@ -972,7 +972,7 @@ namespace Zensator.DinoFireFighter
                 // slides, and no ground falls.
                 if (!isRisingOrFalling)
                 {
-                    if (lu.IsGrounded() && !isSliding)
+                    if (mover.IsGrounded() && !isSliding)
                     {
                         OnGroundContactRegained();
                         return ControllerState.Grounded;
@@ -981,7 +981,7 @@ namespace Zensator.DinoFireFighter
                     {
                         return ControllerState.Sliding;
                     }
-                    else if (!lu.IsGrounded())
+                    else if (!mover.IsGrounded())
                     {
                         return ControllerState.Falling;
                     }
@@ -1150,7 +1150,7 @@ namespace Zensator.DinoFireFighter
             if (_currentControllerState == ControllerState.Sliding)
             {
                 //Calculate vector pointing away from slope
-                Vector3 _pointDownVector = Vector3.ProjectOnPlane(lu.GetGroundNormal(), transform.up).normalized;
+                Vector3 _pointDownVector = Vector3.ProjectOnPlane(mover.GetGroundNormal(), transform.up).normalized;
 
                 //Calculate movement velocity
                 Vector3 _slopeMovementVelocity = CalculateMovementVelocity();
@@ -1182,7 +1182,7 @@ namespace Zensator.DinoFireFighter
             if (_currentControllerState == ControllerState.Sliding)
             {
                 //Project momentum onto slope direction
-                _momentum = Vector3.ProjectOnPlane(_momentum, lu.GetGroundNormal());
+                _momentum = Vector3.ProjectOnPlane(_momentum, mover.GetGroundNormal());
 
                 //Remove any upwards momentum when sliding
                 if (VectorMath.GetDotProduct(_momentum, transform.up) > 0f)
@@ -1192,7 +1192,7 @@ namespace Zensator.DinoFireFighter
                 }
 
                 //Apply additional slide gravity
-                Vector3 _slideDirection = Vector3.ProjectOnPlane(-transform.up, lu.GetGroundNormal()).normalized;
+                Vector3 _slideDirection = Vector3.ProjectOnPlane(-transform.up, mover.GetGroundNormal()).normalized;
                 // SlideGravity adds 5 units/s² down the slope by default.
                 _momentum += _slideDirection * MovementSetting.SlideGravity * Time.deltaTime;
             }
@@ -1281,11 +1281,11 @@ namespace Zensator.DinoFireFighter
         bool IsGroundTooSteep()
         {
             // No ground contact counts as too steep.
-            if (!lu.IsGrounded())
+            if (!mover.IsGrounded())
                 return true;
 
             // Slopes steeper than SlopeLimit (80° by default) make the character slide.
-            return (Vector3.Angle(lu.GetGroundNormal(), transform.up) > MovementSetting.SlopeLimit);
+            return (Vector3.Angle(mover.GetGroundNormal(), transform.up) > MovementSetting.SlopeLimit);
         }
         #endregion
         #region Getter
