@@ -317,9 +317,7 @@ namespace Zensator.DinoFireFighter
                 }
             }
 
-            // true here means no fire was found in range. The loop sets it false on the first fire
-            // collider.
-            var existFire = true;
+            var noFireInRange = true;
             foreach (var c in collidersInFirRange)
             {
                 var nowTran = c.transform;
@@ -327,7 +325,7 @@ namespace Zensator.DinoFireFighter
                 var mapObject = nowTran.GetComponent<DfMapObject>();
                 if(mapObject != null && eMapObjectType.Fire == mapObject.MapObjectType)
                 {
-                    existFire = false;
+                    noFireInRange = false;
                     // The effect is only started when inactive, so the particles are not restarted
                     // every frame.
                     if(ExtinguisherSetting.FireRangeEffectRoot.activeSelf == false)
@@ -339,7 +337,7 @@ namespace Zensator.DinoFireFighter
                 }
             }
 
-            if(existFire)
+            if(noFireInRange)
             {
                 ExtinguisherSetting.FireRangeEffectRoot.SetActive(false);
                 ExtinguisherSetting.FireRangeEffectRoot.GetComponent<ParticleSystem>().Stop();
@@ -443,7 +441,7 @@ namespace Zensator.DinoFireFighter
             aiAvatar.FollowAvatar(Avatar);
         }
 
-        public void OnCollisionMonster(DfAvatarMonsterController aiAvatar)
+        public void OnCollisionMonster(DfAvatarMonsterController monster)
         {
             DamageHP(Time.deltaTime * 20f);
         }
@@ -506,7 +504,6 @@ namespace Zensator.DinoFireFighter
 
         public void UseItemStart(DfNetData_Item netItem)
         {
-            var dataInfo = netItem.DataInfo;
             var itemType = netItem.ItemType;
 
             // An item with no count left is ignored. Using is set before the effects start so
@@ -529,7 +526,6 @@ namespace Zensator.DinoFireFighter
 
         public void UseItemEnd(DfNetData_Item netItem)
         {
-            var dataInfo = netItem.DataInfo;
             var itemType = netItem.ItemType;
 
             if(false == netItem.Using)
@@ -591,7 +587,6 @@ namespace Zensator.DinoFireFighter
 
         public void UseItem(DfNetData_Item netItem)
         {
-            var dataInfo = netItem.DataInfo;
             var itemType = netItem.ItemType;
 
             if (netItem.Count <= 0)
@@ -688,10 +683,10 @@ namespace Zensator.DinoFireFighter
 
         void updateItemGuages()
         {
-            var dataTimer = DfNetDataCenter.NetItems;
-            for (int i = 0; i < dataTimer.Length; i++)
+            var netItems = DfNetDataCenter.NetItems;
+            for (int i = 0; i < netItems.Length; i++)
             {
-                var netData_Item = dataTimer[i];
+                var netData_Item = netItems[i];
                 if (netData_Item.Using)
                 {
                     // While in use, Count drains at 0.05 per second. For example, a Count of 1
@@ -891,7 +886,7 @@ namespace Zensator.DinoFireFighter
         ControllerState DetermineControllerState()
         {
             //Check if vertical momentum is pointing upwards
-            bool isRisingOrFalling = IsRisingOrFalling() && (VectorMath.GetDotProduct(GetMomentum(), transform.up) > 0f);
+            bool isRising = IsRisingOrFalling() && (VectorMath.GetDotProduct(GetMomentum(), transform.up) > 0f);
 
             //Check if controller is sliding
 
@@ -900,9 +895,9 @@ namespace Zensator.DinoFireFighter
             //Grounded
             if (_currentControllerState == ControllerState.Grounded)
             {
-                // isRisingOrFalling is true only for upward vertical momentum above 0.001. Each
-                // exit from Grounded carries movement velocity into momentum.
-                if (isRisingOrFalling)
+                // isRising needs upward vertical momentum above 0.001. Each exit from Grounded
+                // carries movement velocity into momentum.
+                if (isRising)
                 {
                     OnGroundContactLost();
                     return ControllerState.Rising;
@@ -926,7 +921,7 @@ namespace Zensator.DinoFireFighter
             {
                 // Falling onto a steep slope goes to Sliding without OnGroundContactRegained, so
                 // OnLand only fires on walkable ground.
-                if (isRisingOrFalling)
+                if (isRising)
                 {
                     return ControllerState.Rising;
                 }
@@ -946,7 +941,7 @@ namespace Zensator.DinoFireFighter
             //Sliding
             if (_currentControllerState == ControllerState.Sliding)
             {
-                if (isRisingOrFalling)
+                if (isRising)
                 {
                     OnGroundContactLost();
                     return ControllerState.Rising;
@@ -970,7 +965,7 @@ namespace Zensator.DinoFireFighter
             {
                 // When rising stops and the ground is present, walkable ground lands, steep ground
                 // slides, and no ground falls.
-                if (!isRisingOrFalling)
+                if (!isRising)
                 {
                     if (mover.IsGrounded() && !isSliding)
                     {
