@@ -224,9 +224,6 @@ namespace Zensator.DinoFireFighter {
             //start with zero
             movement = Vector3.zero;
 
-            //lastpos+move
-            _ = transform.position + _lastVelocity * Setting.MovementSpeed;
-
             float toTargetDistance = JUtil.DistanceXZ(Avatar.Position, _moveTarget);
             bool arrived = toTargetDistance < 0.1f;
 
