@@ -120,7 +120,7 @@ namespace Zensator.DinoFireFighter
 		{
 			if (null == _avatarController)
 			{
-				_avatarController = (DfAvatarController)base.gameObject.AddComponent<T>();
+				_avatarController = base.gameObject.AddComponent<T>();
 				_avatarController.Avatar = this;
 				return _avatarController as T;
 			}
@@ -132,13 +132,13 @@ namespace Zensator.DinoFireFighter
 			{
 				_avatarControllers = new Dictionary<Type, DfAvatarController>();
 			}
-			Type typeFromHandle = typeof(T);
-			if (!_avatarControllers.ContainsKey(typeFromHandle))
+			Type controllerType = typeof(T);
+			if (!_avatarControllers.ContainsKey(controllerType))
 			{
-				_avatarControllers[typeFromHandle] = (DfAvatarController)base.gameObject.AddComponent<T>();
-				_avatarControllers[typeFromHandle].Avatar = this;
+				_avatarControllers[controllerType] = base.gameObject.AddComponent<T>();
+				_avatarControllers[controllerType].Avatar = this;
 			}
-			return _avatarControllers[typeFromHandle] as T;
+			return _avatarControllers[controllerType] as T;
 		}
 
 		/// <summary>
@@ -155,10 +155,10 @@ namespace Zensator.DinoFireFighter
 			{
 				return _avatarController as T;
 			}
-			Type typeFromHandle = typeof(T);
-			if (_avatarControllers != null && _avatarControllers.ContainsKey(typeFromHandle))
+			Type controllerType = typeof(T);
+			if (_avatarControllers != null && _avatarControllers.ContainsKey(controllerType))
 			{
-				return _avatarControllers[typeFromHandle] as T;
+				return _avatarControllers[controllerType] as T;
 			}
 			return null;
 		}
