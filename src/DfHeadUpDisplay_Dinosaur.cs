@@ -32,7 +32,6 @@ namespace Zensator.DinoFireFighter
 		public override void Initialize(JHeadUpDisplayCanvas hud_canvas, Transform targetTM, Transform parentTM = null)
 		{
 			base.Initialize(hud_canvas, targetTM, parentTM);
-			DfAvatar component = targetTM.GetComponent<DfAvatar>();
 			ScaleAnimation.Init(base.transform);
 			base.gameObject.SetActive(true);
 		}
@@ -43,10 +42,10 @@ namespace Zensator.DinoFireFighter
 			// Duration is measured against this accumulated time, not wall-clock time.
 			ScaleAnimation._time += Time.deltaTime;
 			// |sin| repeats every PI / Speed seconds, about 3.14 s at Speed 1.
-			float num = Mathf.Abs(Mathf.Sin(ScaleAnimation._time * ScaleAnimation.Speed)) * ScaleAnimation.TargetScale;
+			float scale = Mathf.Abs(Mathf.Sin(ScaleAnimation._time * ScaleAnimation.Speed)) * ScaleAnimation.TargetScale;
 			// Vector3.one is added, so the scale never drops below 1. With _originScale (1,1,1)
 			// and TargetScale 1, it swings between 1 and 2.
-			base.transform.localScale = ScaleAnimation._originScale * num + Vector3.one;
+			base.transform.localScale = ScaleAnimation._originScale * scale + Vector3.one;
 			if (ScaleAnimation._time >= ScaleAnimation.Duration)
 			{
 				Destroy();

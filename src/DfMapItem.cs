@@ -30,15 +30,15 @@ namespace Zensator.DinoFireFighter
 
 			// MiniMap_Items is indexed by item key. The matching slot is set to null rather than
 			// removed, so the indices of other items stay the same.
-			foreach (var c in DfWindow_MainGame.Instance.MiniMap_Items)
+			foreach (var icon in DfWindow_MainGame.Instance.MiniMap_Items)
 			{
-				if (c != null)
+				if (icon != null)
 				{
-					var f = c.Key;
-					if (f == gameObject.GetComponent<DfMapItem>().NetData.Key)
+					var key = icon.Key;
+					if (key == gameObject.GetComponent<DfMapItem>().NetData.Key)
 					{
-						UnityEngine.Object.Destroy(c.Prefab);
-						DfWindow_MainGame.Instance.MiniMap_Items[f] = null;
+						UnityEngine.Object.Destroy(icon.Prefab);
+						DfWindow_MainGame.Instance.MiniMap_Items[key] = null;
 					}
 				}
 			}

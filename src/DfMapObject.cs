@@ -127,14 +127,14 @@ namespace Zensator.DinoFireFighter
 				}
 				// The door turns 90 degrees about Y from its current angle. _doorRotateSpeed is
 				// the tween duration in seconds.
-				Vector3 vector = transform.rotation.eulerAngles;
+				Vector3 eulerAngles = transform.rotation.eulerAngles;
 				if (!IsInverseRotate)
 				{
-					transform.DORotate(vector + new Vector3(0, 90, 0), _doorRotateSpeed);
+					transform.DORotate(eulerAngles + new Vector3(0, 90, 0), _doorRotateSpeed);
 				}
 				else
 				{
-					transform.DORotate(vector + new Vector3(0, -90, 0), _doorRotateSpeed);
+					transform.DORotate(eulerAngles + new Vector3(0, -90, 0), _doorRotateSpeed);
 				}
 				SetActiveHud(active: false);
 			}

@@ -26,28 +26,27 @@ namespace Zensator.DinoFireFighter
 		public override void Update()
 		{
 			base.Update();
-			float num = 10f;
 			// The flight takes 10 / MoveSpeed seconds: 1 s at the default of 10, 2 s at 5. The
 			// path is a straight line.
-			_timer += DfScene_MainGame.DeltaTime * MoveSpeed / num;
+			_timer += DfScene_MainGame.DeltaTime * MoveSpeed / 10f;
 			Position = Vector3.Lerp(_initPosition, _targetPosition, _timer);
 			// Lerp clamps t at 1, so the projectile lands exactly on the target before the blast.
 			if (_timer >= 1f)
 			{
 				// Every fire within 5 units of the landing point is put out at once.
-				Collider[] array = Physics.OverlapSphere(Position, 5f, -1, QueryTriggerInteraction.Ignore);
-				foreach (Collider collider in array)
+				Collider[] colliders = Physics.OverlapSphere(Position, 5f, -1, QueryTriggerInteraction.Ignore);
+				foreach (Collider collider in colliders)
 				{
-					DfMapObject component = collider.transform.GetComponent<DfMapObject>();
-					if (component != null && component.MapObjectType == eMapObjectType.Fire)
+					DfMapObject mapObject = collider.transform.GetComponent<DfMapObject>();
+					if (mapObject != null && mapObject.MapObjectType == eMapObjectType.Fire)
 					{
-						component.PutOutFire(eItemType.ThrowExtinguisher);
+						mapObject.PutOutFire(eItemType.ThrowExtinguisher);
 					}
 				}
-				GameObject gameObject = UnityEngine.Object.Instantiate(ExplosionPrefab, Position, Quaternion.identity);
-				if (null != gameObject)
+				GameObject explosion = UnityEngine.Object.Instantiate(ExplosionPrefab, Position, Quaternion.identity);
+				if (null != explosion)
 				{
-					gameObject.SetActive(value: true);
+					explosion.SetActive(value: true);
 				}
 				UnityEngine.Object.Destroy(base.gameObject);
 			}

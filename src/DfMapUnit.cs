@@ -264,12 +264,12 @@ namespace Zensator.DinoFireFighter
 		{
 			// A debug line is created only when showing bounds. Hiding with none present does
 			// nothing.
-			Transform transform = base.transform.Find("DebugBoundsLine");
-			if (visible && null == transform)
+			Transform boundsLine = base.transform.Find("DebugBoundsLine");
+			if (visible && null == boundsLine)
 			{
-				transform = JUtil.MakeBoundingBoxLine(LocalBound, base.transform).transform;
+				boundsLine = JUtil.MakeBoundingBoxLine(LocalBound, base.transform).transform;
 			}
-			transform?.gameObject.SetActive(visible);
+			boundsLine?.gameObject.SetActive(visible);
 		}
 
 		public bool Raycast(Ray ray, float maxDistance, out Vector3 hitPoint)
@@ -385,21 +385,18 @@ namespace Zensator.DinoFireFighter
 		/// </summary>
 		private Vector3 calculateBestThrowSpeed(Vector3 origin, Vector3 target, float timeToTarget)
 		{
-			Vector3 vector = target - origin;
-			Vector3 vector2 = vector;
-			vector2.y = 0f;
-			float y = vector.y;
-			float magnitude = vector2.magnitude;
-			float num = timeToTarget;
+			Vector3 toTarget = target - origin;
+			Vector3 toTargetXZ = toTarget;
+			toTargetXZ.y = 0f;
 			// Vertical speed is dy / t + g * t / 2. For flat ground, t = 1 and g = 9.81, this
 			// gives 4.905.
-			float d = y / num + 0.5f * Mathf.Abs(Physics.gravity.magnitude) * num;
+			float verticalSpeed = toTarget.y / timeToTarget + 0.5f * Mathf.Abs(Physics.gravity.magnitude) * timeToTarget;
 			// Horizontal speed is the distance over time: 10 units in 1 s gives 10.
-			float d2 = magnitude / num;
-			Vector3 normalized = vector2.normalized;
-			normalized *= d2;
-			normalized.y = d;
-			return normalized;
+			float horizontalSpeed = toTargetXZ.magnitude / timeToTarget;
+			Vector3 velocity = toTargetXZ.normalized;
+			velocity *= horizontalSpeed;
+			velocity.y = verticalSpeed;
+			return velocity;
 		}
 	}
 }
