@@ -330,18 +330,18 @@ namespace Zensator.DinoFireFighter
             // Picks the map's longer side to scale world units to minimap pixels, then multiplies
             // by the per-level zoom. E.g. a 100-unit map on a 200 px minimap with rate 1 gives 0.5
             // px per unit.
-            Vector2 playerMapSize = new Vector2((float)gameMap.GetComponent<DfStageGameMap>().MapInfos.SizeX, (float)gameMap.GetComponent<DfStageGameMap>().MapInfos.SizeZ);
-            RectTransform miniMapSize = Instance.MiniMap.GetComponent<RectTransform>();
-            Vector2 miniMapTransformSize = new Vector2(miniMapSize.rect.width, miniMapSize.rect.height);
+            Vector2 mapSize = new Vector2(gameMap.GetComponent<DfStageGameMap>().MapInfos.SizeX, gameMap.GetComponent<DfStageGameMap>().MapInfos.SizeZ);
+            RectTransform miniMapTransform = Instance.MiniMap.GetComponent<RectTransform>();
+            Vector2 miniMapTransformSize = new Vector2(miniMapTransform.rect.width, miniMapTransform.rect.height);
 
             float playerToMinimap;
-            if (playerMapSize.x >= playerMapSize.y)
+            if (mapSize.x >= mapSize.y)
             {
-				playerToMinimap = playerMapSize.x / miniMapTransformSize.x * MinimapRate[(DfNetDataCenter.Stage - 1) * 5 + DfNetDataCenter.GameLevel - 1];
+				playerToMinimap = mapSize.x / miniMapTransformSize.x * MinimapRate[(DfNetDataCenter.Stage - 1) * 5 + DfNetDataCenter.GameLevel - 1];
 			}
 			else
             {
-				playerToMinimap = playerMapSize.y / miniMapTransformSize.y * MinimapRate[(DfNetDataCenter.Stage - 1) * 5 + DfNetDataCenter.GameLevel - 1];
+				playerToMinimap = mapSize.y / miniMapTransformSize.y * MinimapRate[(DfNetDataCenter.Stage - 1) * 5 + DfNetDataCenter.GameLevel - 1];
             }
 
 			MiniMap_Player.GetComponent<RectTransform>().anchoredPosition = new Vector3( playerToMinimap * playerPos.x, playerToMinimap * playerPos.z, 0);

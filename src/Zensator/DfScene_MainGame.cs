@@ -165,7 +165,7 @@ namespace Zensator
                 for (int i =0; i < itemChildCount; i ++)
                 {
                     Transform child = _mapInfo.Items.transform.GetChild(i);
-                    Vector3 vec3 = child.transform.position;
+                    Vector3 childPosition = child.transform.position;
 
                     // The item type's value picks the icon by child index. The children of
                     // MiniMap_IconPrefabs must follow the type order.
@@ -184,7 +184,7 @@ namespace Zensator
 
 
                     // World x and z map to minimap x and y, and world height is ignored.
-                    DfWindow_MainGame.Instance.MiniMap_Items[i].Prefab.GetComponent<RectTransform>().anchoredPosition = new Vector3(multiple*vec3.x, multiple * vec3.z, 0);
+                    DfWindow_MainGame.Instance.MiniMap_Items[i].Prefab.GetComponent<RectTransform>().anchoredPosition = new Vector3(multiple*childPosition.x, multiple * childPosition.z, 0);
 
 
                 }
@@ -195,7 +195,7 @@ namespace Zensator
                     // Children without an AI controller get no icon.
                     if (null == child.GetComponent<DfAvatarAIController>())
                         continue;
-                    Vector3 vec3 = child.transform.position;
+                    Vector3 childPosition = child.transform.position;
 
                     // Child 6 of the icon prefabs is the AI avatar icon.
                     Transform iconTransform = Instantiate(DfWindow_MainGame.Instance.MiniMap_IconPrefabs.transform.GetChild(6));
@@ -205,7 +205,7 @@ namespace Zensator
                     DfWindow_MainGame.Instance.MiniMap_Avatars[i] = new DfWindow_MainGame.NMiniMap_Icon();
                     DfWindow_MainGame.Instance.MiniMap_Avatars[i].Key = child.GetComponent<DfAvatar>().Key;
                     DfWindow_MainGame.Instance.MiniMap_Avatars[i].Prefab = iconTransform.gameObject;
-                    DfWindow_MainGame.Instance.MiniMap_Avatars[i].Prefab.GetComponent<RectTransform>().anchoredPosition = new Vector3(multiple * vec3.x, multiple * vec3.z, 0);
+                    DfWindow_MainGame.Instance.MiniMap_Avatars[i].Prefab.GetComponent<RectTransform>().anchoredPosition = new Vector3(multiple * childPosition.x, multiple * childPosition.z, 0);
                 }
                 DfWindow_MainGame.Instance.Popup_InitTutorial.Root.GetComponent<DfWindow_InitTutorial>().PopupChooseTutorial();
                 DfWindow_MainGame.Instance.Popup_InitTutorial.Root.GetComponent<DfWindow_InitTutorial>().CurrentDialogIndex = -1;
