@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job29_Fade()
+        public void Fade()
         {
             var root = Play.Start();
             var image = root.GameSetting.FadeInOutImage;
@@ -55,7 +55,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job30_MapUnitGeometry()
+        public void MapUnitGeometry()
         {
             Play.Start();
             var a = Unit(10f, 0f, 0f, (go, u) => { Box(go, new Vector3(0f, 0.5f, 0f), new Vector3(2f, 2f, 2f)); u.MapUnitSetting.FindMainCollider = true; });
@@ -93,7 +93,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job30_HeightAndBoundsLine()
+        public void HeightAndBoundsLine()
         {
             Play.Start();
             var ground = new GameObject("Ground") { layer = LayerMask.NameToLayer("BG Ground") };
@@ -118,7 +118,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job31_CutoutMask()
+        public void CutoutMask()
         {
             Play.Start();
             var mask = Resources.FindObjectsOfTypeAll<DfWindow_CutoutMaskUI>()[0];
@@ -134,7 +134,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job32_OffscreenMarker()
+        public void OffscreenMarker()
         {
             Play.Start();
             var camera = new GameObject("Camera").AddComponent<OffscreenMarkersCameraScript>();
@@ -145,7 +145,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job33_AvatarControllers()
+        public void AvatarControllers()
         {
             Play.Start();
             var go = new GameObject("Avatar");
@@ -163,13 +163,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Rule_StarCountBounds()
+        public void StarCountBounds()
         {
             Assert.Equal(new[] { 0, 0, 1, 1, 2, 2, 3 }, new[] { -1, 0, 1, 10, 11, 20, 21 }.Select(DfNetDataCenter.StarCount));
         }
 
         [Fact]
-        public void Rule_EventHandler()
+        public void EventHandler()
         {
             var got = new List<string>();
             JEventHandler.RegisterEvent<int>("T1_Event", v => got.Add("a" + v));
@@ -190,7 +190,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Rule_SceneSwitching()
+        public void SceneSwitching()
         {
             var root = Play.EnterLevel(1, 2);
             root.ChangeToLobby();
@@ -202,7 +202,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Rule_InstantiateAsyncNamesAfterTheAsset()
+        public void InstantiateAsyncNamesAfterTheAsset()
         {
             Play.Start();
             var parent = new GameObject("Parent").transform;
@@ -218,7 +218,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Rule_ActivePopUpRange()
+        public void ActivePopUpRange()
         {
             Play.Start();
             var lobby = DfWindow_Lobby.Instance;
@@ -232,7 +232,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Rule_StarDataKeepsTheBest()
+        public void StarDataKeepsTheBest()
         {
             Play.Start();
             var stars = StarDataManager.Instance;

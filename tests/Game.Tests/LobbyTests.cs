@@ -22,7 +22,7 @@ namespace Game.Tests
         internal static void Near(Vector3 e, Vector3 a) => Assert.True(Vector3.Distance(e, a) < 1e-3f, e + " != " + a);
 
         [Fact]
-        public void Job01_Start()
+        public void Start()
         {
             var root = Play.Start();
             Assert.True(root.Scene_Lobby.gameObject.activeSelf);
@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job02_LobbyNavigation()
+        public void LobbyNavigation()
         {
             Play.Start();
             var steps = new[] { ("OnClick_Login", "Popup_Login"), ("OnClick_OpenMainPopup", "Popup_Main"),
@@ -50,7 +50,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job03_GuestLoginAndGrade()
+        public void GuestLoginAndGrade()
         {
             Play.Start();
             var guest = DfWindow_Lobby.Instance.GuestPopup;
@@ -67,7 +67,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job04_EnterALevel()
+        public void EnterALevel()
         {
             var root = Play.Start();
             // Level 1-2 starts with other counts than the lobby's 1 each.
@@ -100,7 +100,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job05_StageFromThePageAddress()
+        public void StageFromThePageAddress()
         {
             Play.Start("http://host/game?stage=2");
             Play.Run(L + "OnClickLevel_Select", L + "OnClickLevel_Select");
@@ -116,7 +116,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job06_Quit()
+        public void Quit()
         {
             Play.Start();
             Assert.False(Host.QuitRequested);

@@ -43,7 +43,7 @@ namespace Game.Tests
     public class MainGameTests
     {
         [Fact]
-        public void Job07_TimerAndTimeOut()
+        public void TimerAndTimeOut()
         {
             Play.EnterLevel(1, 2);
             float start = DfNetDataCenter.GameTimer;
@@ -64,7 +64,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job08_MoveAndJump()
+        public void MoveAndJump()
         {
             Play.EnterLevel(1, 2);
             Run("axis Horizontal 1", "wait 14", "axis Horizontal 0", "wait 5");
@@ -85,7 +85,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job09_PickUpItems()
+        public void PickUpItems()
         {
             Play.EnterLevel(1, 2);
             W.ItemWindow.ItemGuage[0].fillAmount = 0.5f;
@@ -99,7 +99,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job10_SprayExtinguisher()
+        public void SprayExtinguisher()
         {
             Play.EnterLevel(1, 2);
             var monster = One<DfAvatarMonsterController>();
@@ -131,7 +131,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job11_ThrowExtinguisher()
+        public void ThrowExtinguisher()
         {
             Play.EnterLevel(1, 2);
             Put(0f, 26f);
@@ -152,7 +152,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job12_Loudspeaker()
+        public void Loudspeaker()
         {
             Play.EnterLevel(1, 2);
             Run("click DfWindow_MainGame.OnClick_UseItem 3", "wait 25");
@@ -170,7 +170,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job13_GasMask()
+        public void GasMask()
         {
             Play.EnterLevel(1, 2);
             Put(-10f, 10f);
@@ -187,7 +187,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job14_FireAxe()
+        public void FireAxe()
         {
             Play.EnterLevel(1, 2);
             Run("click DfWindow_MainGame.OnClick_UseItem 5", "wait 45");
@@ -202,7 +202,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job15_HazardsAndHP()
+        public void HazardsAndHP()
         {
             Play.EnterLevel(1, 2);
             Put(0f, 44f, 50);
@@ -218,7 +218,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job16_RescueDinosaurs()
+        public void RescueDinosaurs()
         {
             Play.EnterLevel(1, 2);
             var dino = One<DfAvatarAIController>();
@@ -240,7 +240,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job17_Monsters()
+        public void Monsters()
         {
             Play.EnterLevel(1, 2);
             var monster = One<DfAvatarMonsterController>();
@@ -261,7 +261,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job18_Doors()
+        public void Doors()
         {
             Play.EnterLevel(1, 2);
             Put(0f, 56f);
@@ -278,7 +278,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job19_Sparks()
+        public void Sparks()
         {
             Play.EnterLevel(1, 2);
             Put(0f, 60f);
@@ -291,7 +291,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job20_ClearConditionsAndExit()
+        public void ClearConditionsAndExit()
         {
             Play.EnterLevel(1, 2);
             var root = W.ClearConditionWindow.ClearConditionRoot.transform;
@@ -316,7 +316,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job21_LevelClearAndResult()
+        public void LevelClearAndResult()
         {
             Play.EnterLevel(1, 4);
             ClearGoals();
@@ -348,7 +348,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job21_CloseResultToStageSelect()
+        public void CloseResultToStageSelect()
         {
             Play.EnterLevel(1, 2);
             ClearGoals();
@@ -360,7 +360,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job22_Retry()
+        public void Retry()
         {
             Play.EnterLevel(1, 2);
             Put(2f, 8f);
@@ -384,7 +384,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job23_Pause()
+        public void Pause()
         {
             Play.EnterLevel(1, 2);
             Put(0f, 56f);
@@ -406,7 +406,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job24_Help()
+        public void Help()
         {
             Play.EnterLevel(1, 2);
             Run("click DfWindow_MainGame.OpenHelpPopup");
@@ -441,7 +441,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job25_TutorialPopups()
+        public void TutorialPopups()
         {
             Play.EnterLevel(1, 2);
             Run("axis Vertical 1", "wait 10");
@@ -477,7 +477,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job26_FirstLevelTutorial()
+        public void FirstLevelTutorial()
         {
             Play.EnterLevel(1, 1);
             Assert.False(Tut.ChooseBeginTutorial.activeSelf);
@@ -526,7 +526,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job27_Minimap()
+        public void Minimap()
         {
             Play.EnterLevel(1, 2);
             W.MinimapRate[1] = 2f;
@@ -538,7 +538,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job28_TimeScale()
+        public void TimeScale()
         {
             Play.EnterLevel(1, 2);
             Animator[] animators = null;
