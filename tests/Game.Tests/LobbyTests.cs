@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     public class LobbyTests
     {
-        const string L = "click DfWindow_Lobby.";
+        const string ClickLobby = "click DfWindow_Lobby.";
 
         // The lobby's popups shown, by name.
         internal static string Popups() => string.Join(",", DfWindow_Lobby.Instance.transform.Cast<Transform>()
@@ -44,7 +44,7 @@ namespace Game.Tests
                 ("OnClickStage_Select 1", "Popup_Level"), ("OnClickLevel_Close", "Popup_Main"), ("OnClick_ClosePopup", "") };
             foreach (var (click, shown) in steps)
             {
-                Play.Run(L + click);
+                Play.Run(ClickLobby + click);
                 Assert.Equal(shown, Popups());
             }
         }
@@ -54,15 +54,15 @@ namespace Game.Tests
         {
             Play.Start();
             var guest = DfWindow_Lobby.Instance.GuestPopup;
-            Play.Run(L + "OnClick_Login", L + "OnClickLogin_GuestLogin", L + "OnClickGuest_GradeScrollDown");
+            Play.Run(ClickLobby + "OnClick_Login", ClickLobby + "OnClickLogin_GuestLogin", ClickLobby + "OnClickGuest_GradeScrollDown");
             Assert.Equal("Popup_Login,Popup_Guest", Popups());
             Assert.True(guest.GradeScroll.activeSelf);
-            Play.Run(L + "OnClickGuest_GradeSelect Grade 3");
+            Play.Run(ClickLobby + "OnClickGuest_GradeSelect Grade 3");
             Assert.Equal(new[] { false, false, true, false, false, false }, guest.Grades.Select(g => g.transform.GetChild(0).gameObject.activeSelf));
             Assert.Equal("Grade 3", guest.CurrentGrade.text);
-            Play.Run(L + "OnClickGuest_GradeScrollUp");
+            Play.Run(ClickLobby + "OnClickGuest_GradeScrollUp");
             Assert.False(guest.GradeScroll.activeSelf);
-            Play.Run(L + "OnClickGuest_ClosePopup");
+            Play.Run(ClickLobby + "OnClickGuest_ClosePopup");
             Assert.Equal("Popup_Login", Popups());
         }
 
@@ -72,9 +72,9 @@ namespace Game.Tests
             var root = Play.Start();
             // Level 1-2 starts with other counts than the lobby's 1 each.
             Resources.Load<GameObject>("01. Levels/Level01-02").GetComponent<DfStageGameMap>().Setting.StartItemsCount = new[] { 3, 2, 1, 0, 4, 5 };
-            Play.Run(L + "OnClickStage_Select 1");
+            Play.Run(ClickLobby + "OnClickStage_Select 1");
             Assert.Equal("Popup_Level", Popups());
-            Play.Run(L + "OnClickLevel_Select 2", "wait 47");
+            Play.Run(ClickLobby + "OnClickLevel_Select 2", "wait 47");
             var fade = root.GameSetting.FadeInOutImage;
             Assert.Equal("Casual Game Music 17", Music());
             Assert.True(fade.gameObject.activeSelf);
@@ -103,13 +103,13 @@ namespace Game.Tests
         public void StageFromThePageAddress()
         {
             Play.Start("http://host/game?stage=2");
-            Play.Run(L + "OnClickLevel_Select", L + "OnClickLevel_Select");
+            Play.Run(ClickLobby + "OnClickLevel_Select", ClickLobby + "OnClickLevel_Select");
             Assert.Equal("Popup_Level", Popups());
             Assert.Equal(2, DfNetDataCenter.Stage);
             Assert.Equal(1, NetworkManager.LoginCount);
 
             Play.Start();
-            Play.Run(L + "OnClickLevel_Select");
+            Play.Run(ClickLobby + "OnClickLevel_Select");
             Assert.Equal("Popup_Main", Popups());
             Assert.Equal(0, DfNetDataCenter.Stage);
             Assert.True(NetworkManager.isLogin);
@@ -120,7 +120,7 @@ namespace Game.Tests
         {
             Play.Start();
             Assert.False(Host.QuitRequested);
-            Play.Run(L + "OnClick_Exit");
+            Play.Run(ClickLobby + "OnClick_Exit");
             Assert.True(Host.QuitRequested);
         }
     }

@@ -14,37 +14,37 @@ namespace Game.Tests
         {
             Play.EnterLevel(1, 2);
             int fired = 0;
-            JEventHandler.RegisterEvent(P.Avatar, "OnEvent_PlayerPathPointUpdated", () => fired++);
-            P.ClearPathPoints();
-            P.AddPathPoint(Vector3.zero);
-            P.AddPathPoint(new Vector3(0f, 0f, 2f));
-            Assert.Equal(1, P.PathPointCount);
+            JEventHandler.RegisterEvent(Player.Avatar, "OnEvent_PlayerPathPointUpdated", () => fired++);
+            Player.ClearPathPoints();
+            Player.AddPathPoint(Vector3.zero);
+            Player.AddPathPoint(new Vector3(0f, 0f, 2f));
+            Assert.Equal(1, Player.PathPointCount);
             Assert.Equal(1, fired);
-            P.AddPathPoint(new Vector3(0f, 0f, 2.1f));
+            Player.AddPathPoint(new Vector3(0f, 0f, 2.1f));
             Assert.Equal(2, fired);
-            Assert.Equal(2.1f, P.GetPathPoint(0).z);
-            Assert.Equal(0f, P.GetPathPoint(1).z);
+            Assert.Equal(2.1f, Player.GetPathPoint(0).z);
+            Assert.Equal(0f, Player.GetPathPoint(1).z);
             for (int i = 1; i <= 150; i++)
-                P.AddPathPoint(new Vector3(0f, 0f, 2.1f + 3f * i));
-            Assert.Equal(101, P.PathPointCount);
+                Player.AddPathPoint(new Vector3(0f, 0f, 2.1f + 3f * i));
+            Assert.Equal(101, Player.PathPointCount);
             Assert.Equal(152, fired);
-            Assert.Equal(452.1f, P.GetPathPoint(0).z, 2);
-            Assert.Equal(152.1f, P.GetPathPoint(100).z, 2);
+            Assert.Equal(452.1f, Player.GetPathPoint(0).z, 2);
+            Assert.Equal(152.1f, Player.GetPathPoint(100).z, 2);
         }
 
         [Fact]
         public void DamageHP_RetryOnlyBelowZero()
         {
             Play.EnterLevel(1, 2);
-            P.DamageHP(100f);
-            Assert.Equal(0f, P.CurrentHP);
-            Assert.False(W.Popup_Retry.Root.activeSelf);
+            Player.DamageHP(100f);
+            Assert.Equal(0f, Player.CurrentHP);
+            Assert.False(MainWindow.Popup_Retry.Root.activeSelf);
             Assert.Equal(eGameState.Playing, DfNetDataCenter.GameState);
             DfNetDataCenter.GameTimer = 125.9f;
-            P.DamageHP(0.5f);
-            Assert.Equal(-0.5f, P.CurrentHP);
-            Assert.True(W.Popup_Retry.Root.activeSelf);
-            Assert.Equal("2 : 5", W.Popup_Retry.ReaminTime.text);
+            Player.DamageHP(0.5f);
+            Assert.Equal(-0.5f, Player.CurrentHP);
+            Assert.True(MainWindow.Popup_Retry.Root.activeSelf);
+            Assert.Equal("2 : 5", MainWindow.Popup_Retry.ReaminTime.text);
             Assert.Equal(eGameState.Pause, DfNetDataCenter.GameState);
         }
 
@@ -83,9 +83,9 @@ namespace Game.Tests
         {
             Play.EnterLevel(1, 2);
             Run("click DfWindow_MainGame.OpenHelpPopup", "click DfWindow_MainGame.OnClickNextButton");
-            W.ChangePage(-1);
-            W.ChangePage(3);
-            MainGameTests.AssertPage(W.Popup_Help.Root.transform, 1, 3);
+            MainWindow.ChangePage(-1);
+            MainWindow.ChangePage(3);
+            MainGameTests.AssertPage(MainWindow.Popup_Help.Root.transform, 1, 3);
             Run("click DfWindow_MainGame.CloseHelpPopup", "axis Vertical 1", "wait 10");
             DfWindow_Tutorial.Instance.ChangePage(-1);
             DfWindow_Tutorial.Instance.ChangePage(2);

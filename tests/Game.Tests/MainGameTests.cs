@@ -11,11 +11,11 @@ namespace Game.Tests
     /// <summary>Shortcuts into the running game (the layout is example/Scene.cs "Level layout").</summary>
     static class Live
     {
-        public static DfAvatarPlayerController P => DfAvatarPlayerController.Instance;
-        public static DfWindow_MainGame W => DfWindow_MainGame.Instance;
+        public static DfAvatarPlayerController Player => DfAvatarPlayerController.Instance;
+        public static DfWindow_MainGame MainWindow => DfWindow_MainGame.Instance;
         public static DfStageGameMap Map => DfStageGameMap.Instance;
         public static DfWindow_Lobby Lobby => DfRoot.Instance.Scene_Lobby.Window_Lobby.GetComponent<DfWindow_Lobby>();
-        public static DfWindow_InitTutorial.NSetting Tut => W.Popup_InitTutorial.Root.GetComponent<DfWindow_InitTutorial>().Setting;
+        public static DfWindow_InitTutorial.NSetting TutorialSetting => MainWindow.Popup_InitTutorial.Root.GetComponent<DfWindow_InitTutorial>().Setting;
         public static GameObject Find(string name) => GameObject.Find(name);
         public static T One<T>() where T : Object => Object.FindObjectOfType<T>();
         public static void Run(params string[] lines) => Play.Run(lines);
@@ -23,7 +23,7 @@ namespace Game.Tests
         /// <summary>Stands the player at (x, 0, z) and lets frames pass.</summary>
         public static void Put(float x, float z, int frames = 2)
         {
-            P.Avatar.Position = new Vector3(x, 0f, z);
+            Player.Avatar.Position = new Vector3(x, 0f, z);
             Run("wait " + frames);
         }
 
@@ -52,13 +52,13 @@ namespace Game.Tests
             DfNetDataCenter.Score = 1234;
             DfNetDataCenter.GameTimer = 0.05f;
             Run("wait 5");
-            Assert.True(W.Popup_Retry.Root.activeSelf);
-            Assert.Equal("1234", W.Popup_Retry.CurScore.text);
-            Assert.Equal("0 : 0", W.Popup_Retry.ReaminTime.text);
+            Assert.True(MainWindow.Popup_Retry.Root.activeSelf);
+            Assert.Equal("1234", MainWindow.Popup_Retry.CurScore.text);
+            Assert.Equal("0 : 0", MainWindow.Popup_Retry.ReaminTime.text);
             Assert.Equal(0f, DfScene_MainGame.TimeScale);
             Assert.Equal(eGameState.Pause, DfNetDataCenter.GameState);
-            Assert.Null(W.MiniMap_Items);
-            Assert.Equal(0, W.MiniMap_Icons.transform.childCount);
+            Assert.Null(MainWindow.MiniMap_Items);
+            Assert.Equal(0, MainWindow.MiniMap_Icons.transform.childCount);
             Run("wait 20");
             Assert.Equal(0f, DfNetDataCenter.GameTimer);
         }
@@ -68,34 +68,34 @@ namespace Game.Tests
         {
             Play.EnterLevel(1, 2);
             Run("axis Horizontal 1", "wait 14", "axis Horizontal 0", "wait 5");
-            Assert.Equal(3f, P.Avatar.Position.x, 2);
-            Assert.Equal(0f, P.Avatar.Position.y, 2);
-            Assert.Equal(2, P.PathPointCount);
-            Assert.Equal(2.4f, P.GetPathPoint(0).x, 2);
+            Assert.Equal(3f, Player.Avatar.Position.x, 2);
+            Assert.Equal(0f, Player.Avatar.Position.y, 2);
+            Assert.Equal(2, Player.PathPointCount);
+            Assert.Equal(2.4f, Player.GetPathPoint(0).x, 2);
             Run("joystick 0 -1", "wait 4", "joystick 0 0", "wait 5");
-            Assert.Equal(-1f, P.Avatar.Position.z, 2);
+            Assert.Equal(-1f, Player.Avatar.Position.z, 2);
             Run("key Space down", "wait 15");
-            Assert.True(P.Avatar.Position.y > 2f);
+            Assert.True(Player.Avatar.Position.y > 2f);
             Run("key Space up", "wait 60");
-            Assert.Equal(0f, P.Avatar.Position.y, 2);
+            Assert.Equal(0f, Player.Avatar.Position.y, 2);
             DfNetDataCenter.GameState = eGameState.Result;
-            var before = P.Avatar.Position;
+            var before = Player.Avatar.Position;
             Run("axis Horizontal 1", "wait 10");
-            Assert.Equal(before.x, P.Avatar.Position.x, 2);
+            Assert.Equal(before.x, Player.Avatar.Position.x, 2);
         }
 
         [Fact]
         public void PickUpItems()
         {
             Play.EnterLevel(1, 2);
-            W.ItemWindow.ItemGuage[0].fillAmount = 0.5f;
+            MainWindow.ItemWindow.ItemGuage[0].fillAmount = 0.5f;
             Put(2f, 8f);
             Assert.Equal(2f, DfNetDataCenter.NetItems[0].Count);
-            Assert.Equal(1f, W.ItemWindow.ItemGuage[0].fillAmount, 3);
+            Assert.Equal(1f, MainWindow.ItemWindow.ItemGuage[0].fillAmount, 3);
             Assert.Null(Find("Item_FireExtinguisher_ForInitTutorial"));
-            Assert.Null(W.MiniMap_Items[0]);
-            Assert.Equal(6, W.MiniMap_Icons.transform.childCount);
-            Assert.Equal("2", W.ItemWindow.ItemCounts[0].text);
+            Assert.Null(MainWindow.MiniMap_Items[0]);
+            Assert.Equal(6, MainWindow.MiniMap_Icons.transform.childCount);
+            Assert.Equal("2", MainWindow.ItemWindow.ItemCounts[0].text);
         }
 
         [Fact]
@@ -112,8 +112,8 @@ namespace Game.Tests
             monster.transform.position = new Vector3(1f, 0f, 43f);
             Put(0f, 40f);
             Run("click DfWindow_MainGame.OnMouseDown_Item 0", "wait 20");
-            Assert.True(P.ExtinguisherSetting.ExtinguisherEffectRoot.GetComponentInChildren<ParticleSystem>().isPlaying);
-            Assert.True(P.Animator.GetBool("UsingExtinguish"));
+            Assert.True(Player.ExtinguisherSetting.ExtinguisherEffectRoot.GetComponentInChildren<ParticleSystem>().isPlaying);
+            Assert.True(Player.Animator.GetBool("UsingExtinguish"));
             Assert.Null(One<DfAvatarMonsterController>());
             Assert.Equal(5000, DfNetDataCenter.Score);
             Run("wait 90");
@@ -122,8 +122,8 @@ namespace Game.Tests
             Assert.NotNull(Find("Fire3"));
             Run("mouse down", "mouse up");
             Assert.False(DfNetDataCenter.NetItems[0].Using);
-            Assert.False(P.Animator.GetBool("UsingExtinguish"));
-            Assert.False(P.ExtinguisherSetting.ExtinguisherEffectRoot.GetComponentInChildren<ParticleSystem>().isPlaying);
+            Assert.False(Player.Animator.GetBool("UsingExtinguish"));
+            Assert.False(Player.ExtinguisherSetting.ExtinguisherEffectRoot.GetComponentInChildren<ParticleSystem>().isPlaying);
             Assert.InRange(DfNetDataCenter.NetItems[0].Count, 0.86f, 0.88f);
             Run("wait 100");
             Assert.Null(Find("Fire3"));
@@ -175,14 +175,14 @@ namespace Game.Tests
             Play.EnterLevel(1, 2);
             Put(-10f, 10f);
             Run("axis Vertical 1", "wait 9");
-            Assert.Equal(11f, P.Avatar.Position.z, 1);
-            Assert.Equal(98f, P.CurrentHP, 0);
+            Assert.Equal(11f, Player.Avatar.Position.z, 1);
+            Assert.Equal(98f, Player.CurrentHP, 0);
             Run("click DfWindow_MainGame.OnClick_UseItem 4");
-            float z = P.Avatar.Position.z, hp = P.CurrentHP;
+            float z = Player.Avatar.Position.z, hp = Player.CurrentHP;
             Run("wait 10");
-            Assert.Equal(z + 2f, P.Avatar.Position.z, 1);
-            Assert.Equal(hp, P.CurrentHP);
-            Assert.True(P.IsUsingGasMask);
+            Assert.Equal(z + 2f, Player.Avatar.Position.z, 1);
+            Assert.Equal(hp, Player.CurrentHP);
+            Assert.True(Player.IsUsingGasMask);
             Assert.Equal(0f, DfNetDataCenter.NetItems[4].Count);
         }
 
@@ -206,14 +206,14 @@ namespace Game.Tests
         {
             Play.EnterLevel(1, 2);
             Put(0f, 44f, 50);
-            Assert.Equal(90f, P.CurrentHP, 0);
-            Assert.Equal(P.CurrentHP / 100f, One<DfHeadUpDisplay_Player>().HpGuage.fillAmount, 3);
+            Assert.Equal(90f, Player.CurrentHP, 0);
+            Assert.Equal(Player.CurrentHP / 100f, One<DfHeadUpDisplay_Player>().HpGuage.fillAmount, 3);
             Put(13f, 30f, 50);
-            Assert.Equal(70f, P.CurrentHP, 0);
-            Assert.False(W.Popup_Retry.Root.activeSelf);
+            Assert.Equal(70f, Player.CurrentHP, 0);
+            Assert.False(MainWindow.Popup_Retry.Root.activeSelf);
             Run("wait 200");
-            Assert.True(P.CurrentHP < 0f);
-            Assert.True(W.Popup_Retry.Root.activeSelf);
+            Assert.True(Player.CurrentHP < 0f);
+            Assert.True(MainWindow.Popup_Retry.Root.activeSelf);
             Assert.Equal(eGameState.Pause, DfNetDataCenter.GameState);
         }
 
@@ -227,13 +227,13 @@ namespace Game.Tests
             Assert.True(dino.AISetting.EscapeEffect.GetComponentInChildren<ParticleSystem>().isPlaying);
             Assert.False(dino.AISetting.Bodies[0].activeSelf);
             Assert.False(dino.GetComponent<CapsuleCollider>().enabled);
-            Assert.Null(W.MiniMap_Avatars[0]);
+            Assert.Null(MainWindow.MiniMap_Avatars[0]);
             Run("click DfWindow_MainGame.OnClick_UseItem 3", "wait 35");
             Assert.Null(One<DfHeadUpDisplay_Dinosaur>());
             Run("axis Horizontal 1", "wait 30", "axis Horizontal 0");
             Assert.True(dino.Animator.GetBool("Moving"));
             Run("wait 100");
-            var target = P.GetPathPoint(1);
+            var target = Player.GetPathPoint(1);
             Assert.True(JUtil.DistanceXZ(dino.Avatar.Position, target) < 0.1f);
             Assert.False(dino.Animator.GetBool("Moving"));
             Assert.Equal(1, Map.GameLevelClearCondition.SaveDinosCount);
@@ -255,9 +255,9 @@ namespace Game.Tests
             monster = One<DfAvatarMonsterController>();
             Put(9f, 30f, 100);
             Assert.True(monster.Avatar.Position.x > 10.5f);
-            Assert.Equal(100f, P.CurrentHP);
+            Assert.Equal(100f, Player.CurrentHP);
             Put(14f, 35f, 50);
-            Assert.True(P.CurrentHP < 90f);
+            Assert.True(Player.CurrentHP < 90f);
         }
 
         [Fact]
@@ -294,22 +294,22 @@ namespace Game.Tests
         public void ClearConditionsAndExit()
         {
             Play.EnterLevel(1, 2);
-            var root = W.ClearConditionWindow.ClearConditionRoot.transform;
+            var root = MainWindow.ClearConditionWindow.ClearConditionRoot.transform;
             Run("click DfWindow_MainGame.OnClick_ClearConditionWindow", "wait 30");
             Assert.Equal(250f, root.localPosition.x);
-            Assert.Equal("0 / 3", W.ClearConditionWindow.FiresCount.GetComponentInChildren<Text>().text);
+            Assert.Equal("0 / 3", MainWindow.ClearConditionWindow.FiresCount.GetComponentInChildren<Text>().text);
             Run("click DfWindow_MainGame.OnClick_ClearConditionWindow", "wait 30");
             Assert.Equal(-250f, root.localPosition.x);
             var exit = Find("MapObject_Exit").GetComponentInChildren<ParticleSystem>();
             Assert.False(exit.isPlaying);
             ClearGoals();
-            Assert.Equal("3 / 3", W.ClearConditionWindow.FiresCount.GetComponentInChildren<Text>().text);
-            Assert.Equal("1 / 1", W.ClearConditionWindow.DinosCount.GetComponentInChildren<Text>().text);
-            Assert.Equal("1 / 1", W.ClearConditionWindow.SparksCount.GetComponentInChildren<Text>().text);
+            Assert.Equal("3 / 3", MainWindow.ClearConditionWindow.FiresCount.GetComponentInChildren<Text>().text);
+            Assert.Equal("1 / 1", MainWindow.ClearConditionWindow.DinosCount.GetComponentInChildren<Text>().text);
+            Assert.Equal("1 / 1", MainWindow.ClearConditionWindow.SparksCount.GetComponentInChildren<Text>().text);
             Assert.True(exit.isPlaying);
-            Assert.True(W.Indicator.Exit.activeSelf);
-            Assert.Equal(new Vector3(0f, 3f, 70f), W.Indicator.Exit.transform.position);
-            Assert.True(W.MiniMap_Exit.activeSelf);
+            Assert.True(MainWindow.Indicator.Exit.activeSelf);
+            Assert.Equal(new Vector3(0f, 3f, 70f), MainWindow.Indicator.Exit.transform.position);
+            Assert.True(MainWindow.MiniMap_Exit.activeSelf);
             Assert.Equal(eGameState.Playing, DfNetDataCenter.GameState);
             Put(0f, 70f);
             Assert.Equal(eGameState.Result, DfNetDataCenter.GameState);
@@ -322,21 +322,21 @@ namespace Game.Tests
             ClearGoals();
             Put(0f, 70f);
             Assert.Equal(eGameState.Result, DfNetDataCenter.GameState);
-            Assert.All(W.Popup_Result.ClearIcon, i => Assert.Equal("StarFill", i.sprite.name));
+            Assert.All(MainWindow.Popup_Result.ClearIcon, i => Assert.Equal("StarFill", i.sprite.name));
             Assert.Equal(3, PlayerPrefs.GetInt("Star_0_0_3"));
             Assert.Equal(new[] { (0, 1, 4) }, NetworkManager.ClearedStages);
             Run("wait 90");
-            Assert.False(W.Popup_Result.Root.activeSelf);
+            Assert.False(MainWindow.Popup_Result.Root.activeSelf);
             Run("wait 15");
-            Assert.True(W.Popup_Result.Root.activeSelf);
-            Assert.Equal(DfNetDataCenter.Score.ToString(), W.Popup_Result.CurScore.text);
+            Assert.True(MainWindow.Popup_Result.Root.activeSelf);
+            Assert.Equal(DfNetDataCenter.Score.ToString(), MainWindow.Popup_Result.CurScore.text);
             int left = (int)DfNetDataCenter.GameTimer;
-            Assert.Equal($"{left / 60} : {left % 60}", W.Popup_Result.ReaminTime.text);
+            Assert.Equal($"{left / 60} : {left % 60}", MainWindow.Popup_Result.ReaminTime.text);
             Run("click DfWindow_MainGame.OnClickLevelClear_NextLevel", "wait 5");
             Assert.Equal(5, DfNetDataCenter.GameLevel);
             Assert.Equal("Level01-05", Map.name);
             Assert.Equal(eGameState.Playing, DfNetDataCenter.GameState);
-            Assert.False(W.Popup_Result.Root.activeSelf);
+            Assert.False(MainWindow.Popup_Result.Root.activeSelf);
             NetworkManager.isGuestLogin = true;
             ClearGoals();
             Put(0f, 70f, 110);
@@ -356,7 +356,7 @@ namespace Game.Tests
             Run("click DfWindow_MainGame.OnClickLevelClear_Close", "wait 2");
             Assert.True(DfRoot.Instance.Scene_Lobby.gameObject.activeSelf);
             Assert.True(Lobby.StagePopup.Root.activeSelf);
-            Assert.Null(W.MiniMap_Items);
+            Assert.Null(MainWindow.MiniMap_Items);
         }
 
         [Fact]
@@ -366,14 +366,14 @@ namespace Game.Tests
             Put(2f, 8f);
             DfNetDataCenter.GameTimer = 0.05f;
             Run("wait 5");
-            Assert.True(W.Popup_Retry.Root.activeSelf);
+            Assert.True(MainWindow.Popup_Retry.Root.activeSelf);
             Run("click DfWindow_MainGame.OnClick_Retry", "wait 5");
-            Assert.False(W.Popup_Retry.Root.activeSelf);
+            Assert.False(MainWindow.Popup_Retry.Root.activeSelf);
             Assert.Equal(1f, DfNetDataCenter.NetItems[0].Count);
             Assert.NotNull(Find("Item_FireExtinguisher_ForInitTutorial"));
             Assert.InRange(DfNetDataCenter.GameTimer, 89.8f, 90f);
-            Assert.Equal(Vector3.zero, P.Avatar.Position);
-            Assert.Equal(7, W.MiniMap_Icons.transform.childCount);
+            Assert.Equal(Vector3.zero, Player.Avatar.Position);
+            Assert.Equal(7, MainWindow.MiniMap_Icons.transform.childCount);
             Assert.Equal(eGameState.Playing, DfNetDataCenter.GameState);
             Assert.Equal(1f, DfScene_MainGame.TimeScale);
             DfNetDataCenter.GameTimer = 0.05f;
@@ -391,11 +391,11 @@ namespace Game.Tests
             Run("click DfWindow_MainGame.OnClick_Pause");
             float t = DfNetDataCenter.GameTimer;
             Run("wait 20");
-            Assert.True(W.Popup_Pause.Root.activeSelf);
+            Assert.True(MainWindow.Popup_Pause.Root.activeSelf);
             Assert.Equal(t, DfNetDataCenter.GameTimer);
             Assert.Equal(0f, DfScene_MainGame.TimeScale);
             Run("click DfWindow_MainGame.OnClickPause_Continue", "wait 20");
-            Assert.False(W.Popup_Pause.Root.activeSelf);
+            Assert.False(MainWindow.Popup_Pause.Root.activeSelf);
             Assert.True(DfNetDataCenter.GameTimer < t);
             Assert.NotNull(One<DfHeadUpDisplay_Door>());
             Run("click DfWindow_MainGame.OnClick_UseItem 5", "wait 45");
@@ -410,7 +410,7 @@ namespace Game.Tests
         {
             Play.EnterLevel(1, 2);
             Run("click DfWindow_MainGame.OpenHelpPopup");
-            var help = W.Popup_Help.Root.transform;
+            var help = MainWindow.Popup_Help.Root.transform;
             Assert.Equal(eGameState.Pause, DfNetDataCenter.GameState);
             Assert.Equal(0f, DfScene_MainGame.TimeScale);
             AssertPage(help, 0, 3);
@@ -447,7 +447,7 @@ namespace Game.Tests
             Run("axis Vertical 1", "wait 10");
             var popup = Find("Popup_1-2").transform;
             Assert.Equal(0f, DfScene_MainGame.TimeScale);
-            Assert.Equal(1f, P.Avatar.Position.z, 1);
+            Assert.Equal(1f, Player.Avatar.Position.z, 1);
             AssertPage(popup, 0, 2);
             popup.Find("Pagination/ButtonNext").GetComponent<Button>().onClick.Invoke();
             Run("wait 2");
@@ -456,7 +456,7 @@ namespace Game.Tests
             Run("wait 20");
             Assert.Null(Find("Popup_1-2"));
             Assert.Equal(1f, DfScene_MainGame.TimeScale);
-            Assert.True(P.Avatar.Position.z > 4.5f);
+            Assert.True(Player.Avatar.Position.z > 4.5f);
             Play.EnterLevel(1, 1);
             Put(-6f, 2f);
             popup = Find("Popup_1_Cause_of_the_fire").transform;
@@ -480,48 +480,48 @@ namespace Game.Tests
         public void FirstLevelTutorial()
         {
             Play.EnterLevel(1, 1);
-            Assert.False(Tut.ChooseBeginTutorial.activeSelf);
+            Assert.False(TutorialSetting.ChooseBeginTutorial.activeSelf);
             Assert.Equal(eGameState.Playing, DfNetDataCenter.GameState);
             Put(2f, 8f);
-            Assert.False(Tut.Tutorial.activeSelf);
+            Assert.False(TutorialSetting.Tutorial.activeSelf);
             Run("click DfWindow_MainGame.OnClick_Retry", "wait 5");
-            Assert.True(Tut.ChooseBeginTutorial.activeSelf);
+            Assert.True(TutorialSetting.ChooseBeginTutorial.activeSelf);
             Assert.Equal(0f, DfScene_MainGame.TimeScale);
-            var tutorial = W.Popup_InitTutorial.Root.GetComponent<DfWindow_InitTutorial>();
+            var tutorial = MainWindow.Popup_InitTutorial.Root.GetComponent<DfWindow_InitTutorial>();
             Run("click DfWindow_InitTutorial.OnClick_YesButton");
-            Assert.True(Tut.Dialog.activeSelf);
-            Assert.Equal(tutorial.DialogScript(0).Substring(0, 1), Tut.DialogText.text);
-            Assert.False(Tut.DialogNextImg.activeSelf);
+            Assert.True(TutorialSetting.Dialog.activeSelf);
+            Assert.Equal(tutorial.DialogScript(0).Substring(0, 1), TutorialSetting.DialogText.text);
+            Assert.False(TutorialSetting.DialogNextImg.activeSelf);
             Run("wait 200");
-            Assert.Equal(tutorial.DialogScript(0), Tut.DialogText.text);
-            Assert.True(Tut.DialogNextImg.activeSelf);
+            Assert.Equal(tutorial.DialogScript(0), TutorialSetting.DialogText.text);
+            Assert.True(TutorialSetting.DialogNextImg.activeSelf);
             for (int i = 1; i <= 3; i++)
                 Run("mouse down", "mouse up", "wait 200");
             Assert.Equal(3, tutorial.CurrentDialogIndex);
-            Assert.True(Tut.Circle[0].activeSelf);
+            Assert.True(TutorialSetting.Circle[0].activeSelf);
             Run("mouse down", "mouse up");
-            Assert.False(Tut.Tutorial.activeSelf);
-            Assert.False(Tut.Circle[0].activeSelf);
+            Assert.False(TutorialSetting.Tutorial.activeSelf);
+            Assert.False(TutorialSetting.Circle[0].activeSelf);
             Assert.Equal(eGameState.Playing, DfNetDataCenter.GameState);
             Put(2f, 8f);
             Assert.Equal(5, tutorial.CurrentDialogIndex);
-            Assert.True(Tut.Circle[1].activeSelf);
+            Assert.True(TutorialSetting.Circle[1].activeSelf);
             Assert.Equal(eGameState.Pause, DfNetDataCenter.GameState);
             Run("wait 200", "mouse down", "mouse up");
-            Assert.False(Tut.Tutorial.activeSelf);
+            Assert.False(TutorialSetting.Tutorial.activeSelf);
             Put(0f, 56f);
             Run("click DfWindow_MainGame.OnClick_UseItem 5", "wait 45");
             Assert.Equal(3000, DfNetDataCenter.Score);
             Put(0f, 40f);
             Run("click DfWindow_MainGame.OnMouseDown_Item 0", "wait 2");
             Assert.Equal(7, tutorial.CurrentDialogIndex);
-            Assert.True(Tut.Block.activeSelf);
-            Assert.False(P.Animator.GetBool("UsingExtinguish"));
+            Assert.True(TutorialSetting.Block.activeSelf);
+            Assert.False(Player.Animator.GetBool("UsingExtinguish"));
             for (int i = 8; i <= 10; i++)
                 Run("wait 200", "mouse down", "mouse up");
             Assert.Equal(10, tutorial.CurrentDialogIndex);
-            Assert.False(W.Popup_InitTutorial.IsTutorial);
-            Assert.False(Tut.Tutorial.activeSelf);
+            Assert.False(MainWindow.Popup_InitTutorial.IsTutorial);
+            Assert.False(TutorialSetting.Tutorial.activeSelf);
             Assert.Equal(eGameState.Playing, DfNetDataCenter.GameState);
         }
 
@@ -529,12 +529,12 @@ namespace Game.Tests
         public void Minimap()
         {
             Play.EnterLevel(1, 2);
-            W.MinimapRate[1] = 2f;
+            MainWindow.MinimapRate[1] = 2f;
             Put(10f, 20f);
-            Assert.Equal(new Vector2(9f, 18f), ((RectTransform)W.MiniMap_Player.transform).anchoredPosition);
-            Assert.Equal(new Vector2(0f, 63f), ((RectTransform)W.MiniMap_Exit.transform).anchoredPosition);
+            Assert.Equal(new Vector2(9f, 18f), ((RectTransform)MainWindow.MiniMap_Player.transform).anchoredPosition);
+            Assert.Equal(new Vector2(0f, 63f), ((RectTransform)MainWindow.MiniMap_Exit.transform).anchoredPosition);
             Run("click DfWindow_MainGame.OnClick_ToLobby", "click DfWindow_Lobby.OnClickStage_Select 1", "click DfWindow_Lobby.OnClickLevel_Select 2", "wait 60");
-            Assert.Equal(7, W.MiniMap_Icons.transform.childCount);
+            Assert.Equal(7, MainWindow.MiniMap_Icons.transform.childCount);
         }
 
         [Fact]
@@ -544,7 +544,7 @@ namespace Game.Tests
             Animator[] animators = null;
             void TimeOut()
             {
-                animators = new[] { P.Animator, One<DfAvatarAIController>().Animator, One<DfAvatarMonsterController>().Animator };
+                animators = new[] { Player.Animator, One<DfAvatarAIController>().Animator, One<DfAvatarMonsterController>().Animator };
                 DfNetDataCenter.GameTimer = 0.05f;
                 Run("wait 5");
                 Assert.All(animators, a => Assert.Equal(0f, a.speed));
