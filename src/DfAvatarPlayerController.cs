@@ -268,7 +268,7 @@ namespace Zensator.DinoFireFighter
             _movementSpeed = MovementSetting.MovementSpeed;
 
             var mapItemColliders = Avatar.OverlapColliders(5);
-            var collidersInFirRange = Avatar.OverlapColliders(22);
+            var collidersInFireRange = Avatar.OverlapColliders(22);
 
             foreach (var c in mapItemColliders)
             {
@@ -318,7 +318,7 @@ namespace Zensator.DinoFireFighter
             }
 
             var noFireInRange = true;
-            foreach (var c in collidersInFirRange)
+            foreach (var c in collidersInFireRange)
             {
                 var nowTran = c.transform;
 
