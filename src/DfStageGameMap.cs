@@ -140,11 +140,10 @@ namespace Zensator.DinoFireFighter
 
       _shelterRoot = transform.Find("MapObject_Exit");
 
-      // Null when the map has no "MapObject_Exit" child.
-      _shelter = null != _shelterRoot ? _shelterRoot.GetComponentInChildren<DfMapObject>() : null;
-
+      // The exit's parts stay null when the map has no "MapObject_Exit" child.
       if (_shelterRoot != null)
       {
+        _shelter = _shelterRoot.GetComponentInChildren<DfMapObject>();
         _shelterCollider = _shelterRoot.GetComponentInChildren<BoxCollider>();
         _shelterEffect = _shelterRoot.GetComponentInChildren<ParticleSystem>();
         // The exit effect stays stopped until every condition except the exit is met.
